@@ -51,7 +51,7 @@ namespace DORLERO
 						DateTime dtNow = DateTime.Now;
 						var author = new LibGit2Sharp.Signature(Environment.UserName, Environment.UserDomainName, dtNow);
 						var committer = author;
-						LibGit2Sharp.Commit commit = repo.Commit(gitFileName + " saved on " + dtNow.ToLongDateString() + " " + dtNow.ToLongTimeString(), author, committer);
+						LibGit2Sharp.Commit commit = LibGit2Sharp.RepositoryExtensions.Commit(repo, gitFileName + " saved on " + dtNow.ToLongDateString() + " " + dtNow.ToLongTimeString(), author, committer);
 						AGPVars.STATUS.CloseStatus();
 						return true;
 					}

@@ -829,7 +829,7 @@ namespace DORLERO
 				using (var repo = new Repository(sBackupFolder)) { // From Settings -> General -> App backup folder
 					var activeBranch = repo.Branches.ElementAt(0); // Git branch
 					if (commitId?.ToLower() == "head") { // Get latest version
-						repo.Checkout(activeBranch);
+						Commands.Checkout(repo, activeBranch);
 					}
 					else { // Checkout commit
 						Commit selectedCommit = null;
@@ -843,7 +843,7 @@ namespace DORLERO
 							AGPVars.STATUS.CloseStatus();
 							return false;
 						}
-						repo.Checkout(selectedCommit);
+						Commands.Checkout(repo, selectedCommit);
 					}
 
 					// Copy project file
@@ -851,7 +851,7 @@ namespace DORLERO
 
 					// Checkout latest version
 					if (commitId?.ToLower() != "head") // Previous version
-						repo.Checkout(activeBranch);
+						Commands.Checkout(repo, activeBranch);
 
 					AGPVars.STATUS.CloseStatus();
 					return true;

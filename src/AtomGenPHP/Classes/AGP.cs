@@ -5,7 +5,6 @@ using System.Xml;
 using System.IO;
 using System.Windows.Forms;
 using System.Reflection;
-using EW.Data;
 using Newtonsoft.Json.Linq;
 
 namespace DORLERO

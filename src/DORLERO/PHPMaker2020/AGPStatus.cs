@@ -1,5 +1,4 @@
 using System;
-using ewconvert3;
 using System.Windows.Forms;
 
 namespace DORLERO
@@ -7,9 +6,8 @@ namespace DORLERO
 	//Status control
 	internal class AGPStatus
 	{
-		private static ewUtils.Send m_send = (ewUtils.Send)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("41669A64-5DB0-4C45-89D8-1A2506C6FD5C")));
-		private static ewUtils.Progress m_progress = (ewUtils.Progress)Activator.CreateInstance(Type.GetTypeFromCLSID
-							(new Guid("FF2FB36B-A4F8-4D6D-AB1A-CCFB7AE86076")));
+		private static ewUtils.Send m_send = new ewUtils.Send();
+		private static ewUtils.Progress m_progress = new ewUtils.Progress();
 
 		private int phWnd = 0;
 		private int m_val = 0;

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Globalization;
-using ewconvert3;
 
 namespace DORLERO {
 	// Static vars
@@ -371,7 +370,7 @@ namespace DORLERO {
 			}
 		}
 
-		internal static List<string> ContentString(string sSrc, string sIndent)
+		internal static List<string> ContentString(string sSrc, string sIndent = "")
 		{
 			int len = 512; // Length
 

@@ -86,8 +86,7 @@ namespace DORLERO
 			AGPVars.ProjectFileVersion = AGPVars.ProductVersion;
 			AGPVars.TemplateVersion = AGPVars.ProductVersion;
 
-			Type unzipTypeAuto = Type.GetTypeFromCLSID(new Guid("32BB3BA8-94F1-45E0-8952-1B99960EB5CA"));
-			m_cUnzip = (ewUtils.Unzip)Activator.CreateInstance(unzipTypeAuto); // Unzip
+			m_cUnzip = new ewUtils.UnzipClass(); // Unzip
 
 			// PHP
 			AGPVars.ProjectType = "PHP";
@@ -138,7 +137,7 @@ namespace DORLERO
 
 			LoadBootstrapSettings();
 			LoadDefault();
-			AGPVars.EWSQL = (ewsqlx2.ewSQL)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("AFD528EE-2880-49D1-9FE8-6F292D656A54")));
+			AGPVars.EWSQL = new ewsqlx2.ewSQL();
 		}
 		// Load Bootstrap settings
 		private void LoadBootstrapSettings()

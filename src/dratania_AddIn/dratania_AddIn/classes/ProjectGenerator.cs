@@ -168,7 +168,7 @@ namespace DORLERO {
 			AGPVars.IsDirty = false;
 		}
 
-		private void SaveDataToFile(string sFile, string sData, bool bAscii) {
+		private void SaveDataToFile(string sFile, string sData, bool bAscii = false) {
 			try {
 				if (File.Exists(sFile)) {
 					File.Delete(sFile);

@@ -1,0 +1,7 @@
+namespace DORLERO
+{
+	// Tables of a database (AGPDatabase.Tables)
+	public class AGPTables
+	{
+	}
+}

@@ -1,0 +1,1 @@
+<!--## /* Stand-in syscode function: the quoted names of the current table's generated fields */ ##--><!--##=TABLE.Fields.filter(f => f.FldGenerate).map(f => "\"" + f.FldName + "\"").join(", ")##-->

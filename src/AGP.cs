@@ -275,9 +275,9 @@ public partial class AGP {
 						for (int k = 0; k <= 3; k++) {
 							string prefix1 = "FldParentSelect", prefix2 = "FldSelectFilterFld", prefix3 = "FldParentSelectTbl";
 							if (k > 0) {
-								prefix1 = prefix1 + Convert.ToString(k);
-								prefix2 = prefix2 + Convert.ToString(k);
-								prefix3 = prefix3 + Convert.ToString(k);
+								prefix1 = prefix1 + Convert.ToString(k + 1);
+								prefix2 = prefix2 + Convert.ToString(k + 1);
+								prefix3 = prefix3 + Convert.ToString(k + 1);
 							}
 							string pSelectFld = Convert.ToString(f.GetV(prefix1));
 							string pSelectFilter = Convert.ToString(f.GetV(prefix2));

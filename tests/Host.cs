@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using DORLERO;
 using Xunit;
@@ -10,6 +11,9 @@ namespace AGPTests
 	// The host's part for the tests: the example's installer settings, then a new AGP with a new project
 	public static class Host
 	{
+		// The host keeps its AGP objects: a dropped one clears the shared project when it is finalized
+		static List<AGP> Created = new List<AGP>();
+
 		static Host()
 		{
 			Example.Program.Install();
@@ -20,8 +24,30 @@ namespace AGPTests
 		{
 			Console.SetIn(new StringReader(answers));
 			AGP agp = new AGP();
+			Created.Add(agp);
 			agp.AddProj("test");
 			return agp;
+		}
+
+		// A project database built through the project's own methods: customers(id, name), orders(id, customer_id, total)
+		public static void AddTables(AGP agp)
+		{
+			agp.Project.DB.DBName = "shop";
+			agp.Project.DB.DBType = "MySQL";
+			foreach (string t in new[] { "customers,id,name", "orders,id,customer_id,total" }) {
+				string[] names = t.Split(',');
+				agp.Project.DB.AddTable(names[0]);
+				AGPTable tbl = agp.Project.DB.TableItem(names[0]);
+				tbl.TblType = "TABLE";
+				tbl.TblLoaded = true;
+				tbl.TblGen = true;
+				for (int i = 1; i < names.Length; i++) {
+					tbl.AddField(names[i]);
+					tbl.FieldItem(names[i]).FldType = 3;
+				}
+				tbl.TblKey = "id";
+				tbl.LoadTableDefault();
+			}
 		}
 
 		public static string TempDir()

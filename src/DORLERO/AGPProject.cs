@@ -3923,7 +3923,7 @@ namespace DORLERO {
 				ProjErr = "";
 				d.DBID = Name;
 				d.DBSeq = LinkDBs.Count + 1;
-				m_curDBSeq = DB.DBSeq;
+				m_curDBSeq = d.DBSeq;
 				LinkDBs.Add(d);
 			}
 		}

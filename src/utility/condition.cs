@@ -102,8 +102,8 @@ namespace DORLERO
 				{
 					dbt = ldb.DBType.ToUpperInvariant();
 					dbm = ldb.DBDBMSName.ToUpperInvariant();
-					bm = (dbt.Contains("MYSQL") || dbm.Contains("MYSQL"));
-					if (!bm)
+					bm = !(dbt.Contains("MYSQL") || dbm.Contains("MYSQL"));
+					if (bm)
 					{
 						bm = true;
 						break;

@@ -192,7 +192,7 @@ if (ctrl.CtrlType != "copy")
 
 				bool ischeck = CheckCond(ctrl.CtrlCond);
 				if (ischeck)
-					if (Project.ControlList.ItemExist(ctrl.CtrlID)) ischeck = Project.ControlList.Item(ctrl.CtrlID).ItemGen;
+					if (Project.ControlList.ItemExist(CtrlItemId(ctrl))) ischeck = Project.ControlList.Item(CtrlItemId(ctrl)).ItemGen;
 
 				if (!ischeck)
 					continue;
@@ -258,7 +258,7 @@ if (ctrl.CtrlType != "copy")
 								}
 								ssFolder = GetFolder(ctrl.CtrlOFolderID, ctrl.CtrlOFolder);
 								string outfilename3 = OutDSN(ssFolder, outfilename2, testrun);
-								if (Project.ControlList.ItemExist(ctrl.CtrlID)) Project.ControlList.Item(ctrl.CtrlID).ItemDest = outfilename3;
+								if (Project.ControlList.ItemExist(CtrlItemId(ctrl))) Project.ControlList.Item(CtrlItemId(ctrl)).ItemDest = outfilename3;
 								bool Overwrite = ctrl.CtrlOverwrite;
 								if (OutputFile(outfilename3, Overwrite, false, testrun)) {
 									if (AGPVars.STATUS.StatusIsCancelled()) return 0;

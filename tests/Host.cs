@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using DORLERO;
+using MySqlConnector;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -23,6 +24,8 @@ namespace AGPTests
 		public static AGP NewAGP(string answers = "")
 		{
 			Console.SetIn(new StringReader(answers));
+			GC.Collect(); // a dropped AGP (e.g. the example's) clears the project when finalized: let that happen first
+			GC.WaitForPendingFinalizers();
 			AGP agp = new AGP();
 			Created.Add(agp);
 			agp.AddProj("test");
@@ -47,6 +50,34 @@ namespace AGPTests
 				}
 				tbl.TblKey = "id";
 				tbl.LoadTableDefault();
+			}
+		}
+
+		// A fresh MariaDB database, dropped on Dispose; server settings as the example reads them
+		public sealed class Database : IDisposable
+		{
+			public readonly string Name = "agp_" + Guid.NewGuid().ToString("N").Substring(0, 12);
+
+			public Database(params string[] sql)
+			{
+				Execute("CREATE DATABASE " + Name);
+				Execute(sql);
+			}
+
+			public void Execute(params string[] sql)
+			{
+				string cs = "Server=" + Example.Program.Setting("AGP_DB_HOST", "127.0.0.1") + ";Port=" + Example.Program.Setting("AGP_DB_PORT", "3306") +
+					";User ID=" + Example.Program.Setting("AGP_DB_USER", "agp") + ";Password=" + Example.Program.Setting("AGP_DB_PASSWORD", "agp");
+				using (MySqlConnection conn = new MySqlConnection(cs)) {
+					conn.Open();
+					foreach (string s in sql)
+						new MySqlCommand((s.StartsWith("CREATE DATABASE") ? "" : "USE " + Name + "; ") + s, conn).ExecuteNonQuery();
+				}
+			}
+
+			public void Dispose()
+			{
+				Execute("DROP DATABASE " + Name);
 			}
 		}
 

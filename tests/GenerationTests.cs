@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using DORLERO;
+using Xunit;
+
+namespace AGPTests
+{
+	public class GenerationTests
+	{
+		[Fact]
+		public void ExampleLoadsDatabaseAndGeneratesTheApplication()
+		{
+			string dest = Path.Combine(Host.TempDir(), "app");
+			using (Host.Database db = new Host.Database("CREATE TABLE customers (id INT PRIMARY KEY, name VARCHAR(50))",
+				"CREATE TABLE orders (id INT AUTO_INCREMENT PRIMARY KEY, customer_id INT, total DECIMAL(10,2))")) {
+				Console.SetIn(new StringReader(""));
+				Assert.Equal(0, Example.Program.Main(new[] { db.Name, dest }));
+			}
+			Assert.Contains("$tables = [\"customers\", \"orders\"];", File.ReadAllText(Path.Combine(dest, "index.php")));
+			Assert.Contains("$fields = [\"id\", \"customer_id\", \"total\"];", File.ReadAllText(Path.Combine(dest, "orderslist.php")));
+			Assert.Contains("<phrase id=\"home\" value=\"Home\" />", File.ReadAllText(Path.Combine(dest, "english.xml")));
+			Assert.Single(Directory.GetFiles(Path.Combine(dest, "demo"), "{*}.xml")); // project config
+			Assert.True(File.Exists(dest + ".pmp"));
+		}
+
+		[Fact]
+		public void GenCheckBuildsTheGenerationListAndLoadsTheCodeBase()
+		{
+			AGP agp = Host.NewAGP();
+			Host.AddTables(agp);
+			agp.Project.Destination = Host.TempDir();
+			Assert.Equal(4, agp.GenCheck()); // index, config, language file, one table page
+			Assert.True(agp.Project.ControlList.ItemExist("index"));
+			Assert.True(agp.Project.ControlList.ItemExist("@lang_english.xml"));
+			Assert.Equal("orderslist.php", agp.Project.DB.TableItem("orders").ControlList.Item("list").ItemFn);
+			Assert.Equal("en", agp.Project.LanguageIds);
+			Assert.True(agp.CodeBaseExist("Server", "Global", "Page_Loading"));
+			Assert.StartsWith("// Page Loading event\r\nfunction Page_Loading()", agp.LoadCodeBase("Server", "Global", "Page_Loading"));
+		}
+
+		[Fact]
+		public void GenerationMistakes()
+		{
+			AGP agp = Host.NewAGP();
+			Assert.Equal(0, agp.GenCheck());
+			Assert.Equal("Destination folder is empty. Please check.", agp.ProjErr);
+			Assert.Equal(string.Empty, agp.GenScript());
+			Assert.Equal("No tables found in the Database. Generation aborted.", agp.ProjErr);
+		}
+
+		[Fact]
+		public void CreateSyscodeFileJoinsTheSyscodeFolder()
+		{
+			string file = Path.Combine(Host.TempDir(), "syscode.js");
+			AGP agp = Host.NewAGP();
+			Assert.True(agp.CreateSyscodeFile(file));
+			string code = File.ReadAllText(file);
+			Assert.Contains("global.GenerateAllFiles = function", code); // plain file as is
+			Assert.Contains("global.FieldNames = function() {\r\nlet ewOut = \"\";", code); // function file with prefix
+			Assert.Contains("ewOut += TABLE.Fields", code);
+			Assert.Contains("return ewOut;", code); // suffix without the user code event
+			Assert.DoesNotContain("usercode", code);
+		}
+
+		[Fact]
+		public void CopyControlFollowsTheUsersChoice()
+		{
+			string dir = Host.TempDir();
+			Directory.CreateDirectory(Path.Combine(dir, "copytest", "images"));
+			File.WriteAllText(Path.Combine(dir, "copytest", "control.xml"), "<PHPMaker version=\"15.0\">" +
+				"<control id=\"images\" type=\"copy\" tagext=\"png\" ifolder=\"images\" ifiles=\"logo.png\" ofolder=\"img\"/></PHPMaker>");
+			File.WriteAllText(Path.Combine(dir, "copytest", "images", "logo.png"), "logo");
+			ZipFile.CreateFromDirectory(Path.Combine(dir, "copytest"), Path.Combine(dir, "copytest.zip"));
+			AGP agp = Host.NewAGP("Overwrite\nOverwrite");
+			Host.AddTables(agp);
+			agp.Project.Template = Path.Combine(dir, "copytest.zip");
+			foreach (bool gen in new[] { true, false }) {
+				agp.Project.Destination = Host.TempDir();
+				agp.GenCheck();
+				agp.Project.ControlList.Item("images|png").ItemGen = gen;
+				agp.GenScript();
+				Assert.Equal(gen, File.Exists(Path.Combine(agp.Project.Destination, "img", "logo.png")));
+			}
+		}
+	}
+}

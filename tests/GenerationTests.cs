@@ -15,7 +15,15 @@ namespace AGPTests
 			using (Host.Database db = new Host.Database("CREATE TABLE customers (id INT PRIMARY KEY, name VARCHAR(50))",
 				"CREATE TABLE orders (id INT AUTO_INCREMENT PRIMARY KEY, customer_id INT, total DECIMAL(10,2))")) {
 				Console.SetIn(new StringReader(""));
-				Assert.Equal(0, Example.Program.Main(new[] { db.Name, dest }));
+				StringWriter output = new StringWriter();
+				Console.SetOut(output);
+				try {
+					Assert.Equal(0, Example.Program.Main(new[] { db.Name, dest }));
+				} finally {
+					Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+				}
+				Assert.Contains("[Saving project]", output.ToString()); // status window
+				Assert.Contains("Generated " + Path.Combine(dest, "index.php"), output.ToString()); // node's output
 			}
 			Assert.Contains("$tables = [\"customers\", \"orders\"];", File.ReadAllText(Path.Combine(dest, "index.php")));
 			Assert.Contains("$fields = [\"id\", \"customer_id\", \"total\"];", File.ReadAllText(Path.Combine(dest, "orderslist.php")));

@@ -263,19 +263,23 @@ namespace ewsqlx2
 		}
 	}
 
-	public class ewSQLTables
+	public class ewSQLList<T>
 	{
-		internal List<ewSQLTable> List = new List<ewSQLTable>();
+		internal List<T> List = new List<T>();
 
 		public int Count
 		{
 			get { return List.Count; }
 		}
 
-		public ewSQLTable Item(int Index)
+		public T Item(int Index)
 		{
 			return List[Index];
 		}
+	}
+
+	public class ewSQLTables : ewSQLList<ewSQLTable>
+	{
 	}
 
 	public class ewSQLTable
@@ -286,19 +290,8 @@ namespace ewsqlx2
 		public ewSQLFields Fields { get; } = new ewSQLFields();
 	}
 
-	public class ewSQLFields
+	public class ewSQLFields : ewSQLList<ewSQLField>
 	{
-		internal List<ewSQLField> List = new List<ewSQLField>();
-
-		public int Count
-		{
-			get { return List.Count; }
-		}
-
-		public ewSQLField Item(int Index)
-		{
-			return List[Index];
-		}
 	}
 
 	public class ewSQLField

@@ -53,31 +53,40 @@ namespace AGPTests
 			}
 		}
 
-		// A fresh MariaDB database, dropped on Dispose; server settings as the example reads them
+		// MariaDB server settings as the example reads them
+		public static readonly string DbHost = Example.Program.Setting("AGP_DB_HOST", "127.0.0.1"), DbPort = Example.Program.Setting("AGP_DB_PORT", "3306"),
+			DbUser = Example.Program.Setting("AGP_DB_USER", "agp"), DbPwd = Example.Program.Setting("AGP_DB_PASSWORD", "agp");
+
+		// A fresh MariaDB database made by the given SQL, dropped on Dispose
 		public sealed class Database : IDisposable
 		{
-			public readonly string Name = "agp_" + Guid.NewGuid().ToString("N").Substring(0, 12);
+			public readonly string Name = "agp_" + Guid.NewGuid().ToString("N");
 
 			public Database(params string[] sql)
 			{
-				Execute("CREATE DATABASE " + Name);
+				Run("", "CREATE DATABASE `" + Name + "`");
 				Execute(sql);
 			}
 
 			public void Execute(params string[] sql)
 			{
-				string cs = "Server=" + Example.Program.Setting("AGP_DB_HOST", "127.0.0.1") + ";Port=" + Example.Program.Setting("AGP_DB_PORT", "3306") +
-					";User ID=" + Example.Program.Setting("AGP_DB_USER", "agp") + ";Password=" + Example.Program.Setting("AGP_DB_PASSWORD", "agp");
-				using (MySqlConnection conn = new MySqlConnection(cs)) {
+				Run(Name, sql);
+			}
+
+			static void Run(string db, params string[] sql)
+			{
+				MySqlConnectionStringBuilder csb = new MySqlConnectionStringBuilder { Server = DbHost, Port = uint.Parse(DbPort), UserID = DbUser, Password = DbPwd, Database = db };
+				using (MySqlConnection conn = new MySqlConnection(csb.ConnectionString)) {
 					conn.Open();
 					foreach (string s in sql)
-						new MySqlCommand((s.StartsWith("CREATE DATABASE") ? "" : "USE " + Name + "; ") + s, conn).ExecuteNonQuery();
+						using (MySqlCommand cmd = new MySqlCommand(s, conn))
+							cmd.ExecuteNonQuery();
 				}
 			}
 
 			public void Dispose()
 			{
-				Execute("DROP DATABASE " + Name);
+				Run("", "DROP DATABASE IF EXISTS `" + Name + "`");
 			}
 		}
 

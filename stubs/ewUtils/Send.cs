@@ -29,6 +29,7 @@ namespace ewUtils
 		public string Execute(string Cmd, string Dir)
 		{
 			Process p = Start(Cmd, Dir);
+			p.BeginErrorReadLine(); // drained, so a chatty command cannot block on a full pipe
 			string output = p.StandardOutput.ReadToEnd();
 			p.WaitForExit();
 			return output;

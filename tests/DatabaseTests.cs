@@ -124,6 +124,13 @@ namespace AGPTests
 				Assert.Equal("name", cname.FldSourceField);
 				Assert.True(cname.FldAlias);
 				Assert.False(cv.FieldItem("id").FldAlias);
+				agp.Project.DB.TableItem("customers").FieldItem("name").FldCaption = "Customer";
+				agp.LoadCustomView("cv2", "SELECT o.id, c.name AS cname, o.total * 2 AS total2 FROM orders o JOIN customers AS c ON o.customer_id = c.id", true);
+				AGPField cname2 = agp.Project.DB.TableItem("cv2").FieldItem("cname");
+				Assert.Equal("c.name", cname2.FldSourceName); // table aliases resolved, the expression as written
+				Assert.Equal("customers", cname2.FldSourceTable);
+				Assert.Equal("Customer", cname2.FldCaption);
+				Assert.Equal("orders", agp.Project.DB.TableItem("cv2").FieldItem("id").FldSourceTable);
 				agp.LoadCustomView("dup", Join.Replace("customers.name AS cname", "customers.id"), false);
 				Assert.StartsWith("Columns with same field name: id.", agp.ProjErr);
 				Assert.False(agp.Project.DB.TableExist("dup"));

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using DORLERO;
+using Microsoft.Win32;
 using Xunit;
 
 namespace AGPTests
@@ -38,10 +40,17 @@ namespace AGPTests
 			AGP agp = Host.NewAGP();
 			Host.AddTables(agp);
 			agp.Project.Destination = Host.TempDir();
+			agp.Project.OutputNameType = "prefix";
+			agp.Project.OutputNameExt = "lib_";
 			Assert.Equal(4, agp.GenCheck()); // index, config, language file, one table page
 			Assert.True(agp.Project.ControlList.ItemExist("index"));
 			Assert.True(agp.Project.ControlList.ItemExist("@lang_english.xml"));
-			Assert.Equal("orderslist.php", agp.Project.DB.TableItem("orders").ControlList.Item("list").ItemFn);
+			Assert.Equal("lib_orderslist.php", agp.Project.DB.TableItem("orders").ControlList.Item("list").ItemFn);
+			Assert.Equal("lib_index.php", agp.Project.ControlList.Item("index").ItemFn);
+			agp.GenScript();
+			agp.RunCacheScript(); // node names the files as the generation list does
+			Assert.Equal(new[] { "lib_customerslist.php", "lib_index.php", "lib_orderslist.php" },
+				Directory.GetFiles(agp.Project.Destination, "*.php").Select(Path.GetFileName).OrderBy(f => f));
 			Assert.Equal("en", agp.Project.LanguageIds);
 			Assert.True(agp.CodeBaseExist("Server", "Global", "Page_Loading"));
 			Assert.StartsWith("// Page Loading event\r\nfunction Page_Loading()", agp.LoadCodeBase("Server", "Global", "Page_Loading"));
@@ -69,6 +78,28 @@ namespace AGPTests
 			Assert.Contains("ewOut += TABLE.Fields", code);
 			Assert.Contains("return ewOut;", code); // suffix without the user code event
 			Assert.DoesNotContain("usercode", code);
+		}
+
+		[Fact]
+		public void CreateSyscodeFileKeepsEveryContentBlockOfAPlainFile()
+		{
+			string dir = Host.TempDir(), file = Path.Combine(dir, "syscode.js");
+			File.WriteAllText(Path.Combine(dir, "syscode.xml"), "<syscode><file value=\"plain.js\" multiline=\"1\"/></syscode>");
+			File.WriteAllText(Path.Combine(dir, "plain.js"), "// one\r\n<!--## /* two */ ##-->\r\n// three\r\n");
+			File.WriteAllText(Path.Combine(dir, "syscodeprefix.js"), string.Empty);
+			File.WriteAllText(Path.Combine(dir, "syscodesuffix.js"), string.Empty);
+			const string general = @"Software\PHPMaker\15.0\Settings\General";
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(general))
+				key.SetValue("syscode", dir);
+			try {
+				Assert.True(Host.NewAGP().CreateSyscodeFile(file));
+			} finally {
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(general))
+					key.DeleteValue("syscode");
+			}
+			string code = File.ReadAllText(file);
+			Assert.Contains("// one", code);
+			Assert.Contains("// three", code);
 		}
 
 		[Fact]

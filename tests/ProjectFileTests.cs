@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using DORLERO;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
@@ -120,13 +119,13 @@ namespace AGPTests
 				string file = Path.Combine(Host.TempDir(), "shop.pmp");
 				AGP agp = Host.NewAGP();
 				Host.AddTables(agp);
-				Thread.Sleep(1100); // LibGit2Sharp's file history misorders commits made within the same second
-				agp.Save(file);
-				agp.Project.DB.AddTable("extra");
-				Thread.Sleep(1100);
-				agp.Save(file);
-				Assert.Equal(2, agp.GetProjectCommits(file, 10));
-				string first = agp.Project.CommitItem(2).CommitId;
+				agp.Save(file); // versions within a second
+				foreach (string table in new[] { "extra", "extra2", "extra3" }) {
+					agp.Project.DB.AddTable(table);
+					agp.Save(file);
+				}
+				Assert.Equal(4, agp.GetProjectCommits(file, 10));
+				string first = agp.Project.CommitItem(4).CommitId;
 				Assert.True(agp.ResetProjectToCommit(file, first));
 				Assert.DoesNotContain("extra", File.ReadAllText(file));
 			} finally {

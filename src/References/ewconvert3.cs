@@ -760,7 +760,7 @@ namespace DORLERO
 
 				using (var repo = new Repository(sBackupFolder)) { // From Settings -> General -> App backup folder
 					Project._ProjectCommits.Clear();
-					foreach (var c in repo.Commits.QueryBy(fileRelName).Select(x => x.Commit).Take(cnt)) {
+					foreach (var c in repo.Commits.QueryBy(fileRelName, new CommitFilter { SortBy = CommitSortStrategies.Topological }).Select(x => x.Commit).Take(cnt)) {
 						AGProjectCommit commit = new AGProjectCommit();
 						commit.CommitId = c.Id.ToString();
 						commit.Author = c.Author.Name;
@@ -833,7 +833,7 @@ namespace DORLERO
 					}
 					else { // Checkout commit
 						Commit selectedCommit = null;
-						foreach (var c in repo.Commits.QueryBy(fileRelName).Select(x => x.Commit)) {
+						foreach (var c in repo.Commits.QueryBy(fileRelName, new CommitFilter { SortBy = CommitSortStrategies.Topological }).Select(x => x.Commit)) {
 							if (c.Id.ToString() == commitId) {
 								selectedCommit = c;
 								break;

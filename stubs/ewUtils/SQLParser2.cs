@@ -1,5 +1,5 @@
 // Stand-in for the maker's ewUtils SQL parser: splits the SELECT list of a custom view's SQL into its columns
-// (source expression, table and field of a plain column reference, alias).
+// (source expression, table and field of a plain column reference, with table aliases resolved, alias).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,6 +12,7 @@ namespace ewUtils
 		private const string Ident = @"(?:`[^`]*`|""[^""]*""|\[[^\]]*\]|[^\W\d][\w$]*)"; // Quoted or plain identifier
 		private static readonly string[] Operators = { "AND", "OR", "XOR", "NOT", "IS", "DIV", "MOD", "LIKE", "REGEXP", "RLIKE", "IN", "BETWEEN",
 			"CASE", "WHEN", "THEN", "ELSE", "COLLATE", "BINARY", "INTERVAL" }; // Words that cannot precede an alias
+		private const string JoinWords = @"(?:ON|USING|JOIN|INNER|LEFT|RIGHT|CROSS|NATURAL|OUTER|FULL|STRAIGHT_JOIN|USE|IGNORE|FORCE)\b"; // Words that cannot be a table alias
 		private static readonly Regex From = new Regex(@"\G(?<![\w$])FROM\b", RegexOptions.IgnoreCase);
 		private List<string[]> Columns = new List<string[]>(); // Output name, expression, table, field, alias ("1" or "")
 
@@ -25,6 +26,7 @@ namespace ewUtils
 				return false;
 			List<string> items = new List<string>();
 			int depth = 0, start = select.Length;
+			string from = string.Empty;
 			char quote = '\0';
 			for (int i = start; i <= sql.Length; i++) { // Split at top-level commas, up to FROM
 				char c = (i < sql.Length) ? sql[i] : ',';
@@ -44,10 +46,16 @@ namespace ewUtils
 				} else if (depth == 0 && (c == ',' || From.IsMatch(sql, i))) {
 					items.Add(sql.Substring(start, i - start).Trim());
 					start = i + 1;
-					if (c != ',')
+					if (c != ',') {
+						from = Regex.Split(sql.Substring(i), @"\b(?:WHERE|GROUP|HAVING|ORDER|LIMIT|UNION)\b", RegexOptions.IgnoreCase)[0];
 						break;
+					}
 				}
 			}
+			Dictionary<string, string> aliases = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase); // Table alias => table
+			foreach (Match t in Regex.Matches(from, @"(?:\bFROM|\bJOIN|,)\s*(?:" + Ident + @"\s*\.\s*)?(" + Ident + @")(?:\s+(?:AS\s+)?(?!" + JoinWords + ")(" + Ident + "))?", RegexOptions.IgnoreCase))
+				if (t.Groups[2].Success)
+					aliases[Unquote(t.Groups[2].Value)] = Unquote(t.Groups[1].Value);
 			foreach (string item in items.Where(s => s != string.Empty)) {
 				string expr = item, alias = string.Empty, table = string.Empty, field = string.Empty;
 				Match m = Regex.Match(item, @"^(.*?)\s+(AS\s+)?(" + Ident + ")$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -61,6 +69,7 @@ namespace ewUtils
 				Match col = Regex.Match(expr, @"^(?:(" + Ident + @")\s*\.\s*)?(?:(" + Ident + @")\s*\.\s*)?(" + Ident + ")$");
 				if (col.Success) {
 					table = Unquote(col.Groups[2].Success ? col.Groups[2].Value : col.Groups[1].Value);
+					table = aliases.ContainsKey(table) ? aliases[table] : table;
 					field = Unquote(col.Groups[3].Value);
 				}
 				string name = (alias != string.Empty) ? alias : (field != string.Empty) ? field : expr;

@@ -666,7 +666,7 @@ namespace DORLERO
                                 foreach (string part in parts)
                                     asp += content + " += " + part + ";\r\n";
                             } else {
-                                asp = line;
+                                asp += line;
                             }
                         }
                         break;

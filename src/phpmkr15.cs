@@ -337,6 +337,7 @@ namespace DORLERO
                 else // Table not loaded
                 {
                     iAddedFldCnt1 = SchemaTbl.FieldCount;
+                    iChgFldCnt1 = iDelFldCnt1 = 0;
                     iAddedTblCnt++;
                 }
                 // Count added fields / changed fields / deleted fields
@@ -367,7 +368,7 @@ namespace DORLERO
         if (string.IsNullOrEmpty(TableName))
             AGPVars.STATUS.CloseStatus();
         int iTotalChanges = iAddedTblCnt + iChgTblCnt + iDelTblCnt + iChgTblKeyCnt + iAddedFldCnt + iChgFldCnt + iDelFldCnt;
-        if (iTotalChanges == 0) // No change
+        if (iTotalChanges == 0 || !string.IsNullOrEmpty(TableName)) // No change, or one table's schema only
             Project.DBSchema = null;
         return iTotalChanges;
     }
@@ -919,6 +920,7 @@ namespace DORLERO
         }
 
         AGPVars.SyncType = "TABLE";
+        SyncList.Clear();
 
         if (Tbl.TblType == "CUSTOMVIEW")
         { // Synchronize custom view

@@ -277,8 +277,9 @@ namespace AGPTests
 				agp.LoadCustomView("cv", "SELECT * FROM orders", false);
 				agp.LoadReport("rpt", "orders");
 				Assert.Equal(0, agp.CheckDB());
-				db.Execute("ALTER TABLE orders ADD note VARCHAR(20)", "ALTER TABLE customers DROP level");
-				Assert.Equal(5, agp.CheckDB()); // orders: changed + added field, customers: changed + deleted field, cv: added field
+				db.Execute("ALTER TABLE orders ADD note VARCHAR(20)", "ALTER TABLE customers DROP level", "CREATE TABLE customers_log (id INT PRIMARY KEY, note VARCHAR(20))");
+				Assert.Equal(8, agp.CheckDB()); // orders: changed + added field, customers: changed + deleted field, cv: added field, customers_log: table + 2 fields
+				Assert.Equal(2, agp.CheckTable("customers")); // its one-table schema is not left for SynchronizeDB
 
 				agp.SynchronizeDB(true);
 				AGPDatabase schema = agp.Project.DB;
@@ -286,10 +287,40 @@ namespace AGPTests
 				Assert.False(schema.TableItem("customers").FieldExist("level"));
 				Assert.True(schema.TableItem("cv").FieldExist("note"));
 				Assert.True(schema.TableItem("rpt").FieldExist("note"));
+				AGPTable added = schema.TableItem("customers_log");
+				Assert.True(added.TblLoaded && added.TblGen);
 				string log = File.ReadAllText(agp.Project.SyncLog);
 				Assert.Contains("ADDED   : (Field) orders->note", log);
 				Assert.Contains("DELETED : (Field) customers->level", log);
 				Assert.Equal(0, agp.CheckDB());
+
+				db.Execute("ALTER TABLE customers_log ADD seen INT");
+				agp.SyncTable("customers_log"); // a second sync log within the same second
+				Assert.Equal(new[] { "id", "note", "seen" }, added._Fields.Select(f => f.FldName));
+				Assert.Contains("ADDED   : (Field) customers_log->seen", File.ReadAllText(agp.Project.SyncLog));
+			}
+		}
+
+		[Fact]
+		public void SyncKeepsTheFieldsOfABrokenCustomViewAndLogsOnlyItsOwnChanges()
+		{
+			using (Host.Database db = NewDb()) {
+				AGP agp = Open(db);
+				agp.LoadCustomView("cv", "SELECT id, total FROM orders", false);
+				string file = Path.Combine(Host.TempDir(), "cv.pmp");
+				agp.Save(file);
+				agp = Host.NewAGP();
+				agp.Load(file, false);
+				db.Execute("ALTER TABLE customers DROP level", "ALTER TABLE orders DROP total");
+				agp.SyncTable("customers");
+				File.Delete(agp.Project.SyncLog);
+				agp.SyncTable("cv");
+				AGPTable cv = agp.Project.DB.TableItem("cv");
+				Assert.Equal(new[] { "id", "total" }, cv._Fields.Select(f => f.FldName));
+				Assert.NotEqual(string.Empty, cv.TblCustomError);
+				Assert.DoesNotContain("customers", File.ReadAllText(agp.Project.SyncLog));
+				agp.SynchronizeDB(true);
+				Assert.Equal(new[] { "id", "total" }, cv._Fields.Select(f => f.FldName));
 			}
 		}
 

@@ -87,7 +87,7 @@ namespace DORLERO
 				common.ZeroPad(DateTime.Now.Second, 2);
 			string s_filename = AGPVars.ReportFolder + "\\" + Project.ProjVar + "_" + s_datetime.Replace("-", "").Replace(":", "").Replace(" ", "") + ".log";
 			List<AGSyncItem> list = this.SyncList.OrderBy(s => s.ItemTableName).ThenBy(s => s.ItemFieldName).ToList();
-			using (StreamWriter writer = new StreamWriter(File.Open(s_filename, FileMode.CreateNew), Encoding.UTF8)) {
+			using (StreamWriter writer = new StreamWriter(File.Open(s_filename, FileMode.Append), Encoding.UTF8)) {
 				string s;
 				s = "# Software: " + AGPVars.ProductDispName;
 				writer.WriteLine(s);

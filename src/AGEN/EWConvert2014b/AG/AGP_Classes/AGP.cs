@@ -277,6 +277,8 @@ namespace DORLERO
 							}
 							else
 							{
+								sTbl.TblLoaded = true;
+								sTbl.TblGen = true;
 								CopyTableSchema(ref sTbl, SchemaTbl, true);
 
 								foreach (AGPField SchemaFld in SchemaTbl._Fields)
@@ -525,7 +527,7 @@ namespace DORLERO
 			List<string> tbldel = new List<string>();
 			foreach (AGPField Fld in Tbl._Fields)
 			{
-				if (!Fld.FldSync)
+				if (!Fld.FldSync && rc == 0) // Keep the fields if the SQL failed
 				{
 					AddSyncItem("D", "Field", Tbl.TblName, Fld.FldName, "Delete field");
 					tbldel.Add(Fld.FldName);

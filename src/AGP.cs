@@ -638,6 +638,7 @@ public partial class AGP {
 					return 2;
 				}
 			}
+		}
 
 			// Check key session file
 			for (int i = 0; i < Ctrl.SessionList.Count; i++) {
@@ -662,7 +663,6 @@ public partial class AGP {
 					}
 				}
 			}
-		}
 		return 0;
 	}
 

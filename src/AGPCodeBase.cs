@@ -84,8 +84,9 @@ namespace DORLERO
 			return string.Empty;
 		}
 		public bool Load(string file) {
+			XmlTextReader xtr = null;
 			try{
-				XmlTextReader xtr = new XmlTextReader(file);
+				xtr = new XmlTextReader(file);
 		xtr.WhitespaceHandling = WhitespaceHandling.None;
 				xtr.XmlResolver = null;
 				while (!(xtr.EOF)) 
@@ -104,13 +105,15 @@ namespace DORLERO
 			} catch (Exception) {
 				if (AGPVars.PROJ != null) AGPVars.PROJ.ProjErr = AGPVars.ProductDispName + ": Load code base file failed.";
 				return false;
+			} finally {
+				xtr?.Close();
 			}
 		}
 		private void LoadCode(XmlTextReader xtr) 
 		{
 			if (xtr.HasAttributes) 
 			{
-				AGCodeBase code = default(AGCodeBase);
+				AGCodeBase code = AGCodeBase.CreateInstance();
 				xtr.MoveToFirstAttribute();
 				LoadCodeAttribute(xtr, ref code);
 				while (xtr.MoveToNextAttribute()) LoadCodeAttribute(xtr, ref code);

@@ -281,6 +281,7 @@ namespace DORLERO
                         }
                     }
                 }
+                reg.Close();
             }
         }
 
@@ -791,6 +792,7 @@ namespace DORLERO
             } catch (Exception e) {
                 if (bAllStatus) AGPVars.STATUS.CloseStatus();
                 AGPVars.PROJ.ProjErr = e.Message;
+                AGPVars.EWSQL?.UnLoadDb();
                 return 3;
             }
         }
@@ -829,6 +831,7 @@ namespace DORLERO
                             break;
                         }
                     }
+                    reg.Close();
                 }
                 return sDBMSName;
             }
@@ -898,6 +901,7 @@ namespace DORLERO
                 }
             } catch (Exception e) {
                 AGPVars.PROJ.ProjErr = e.Message;
+                AGPVars.EWSQL?.UnLoadDb();
                 return 3;
             }
         }

@@ -802,7 +802,7 @@ namespace DORLERO
 
         // Get field count
         int iChkFldCnt = 0;
-        foreach (AGPField Fld1 in FromTbl._Fields)
+        foreach (AGPField Fld1 in RptTbl._Fields)
         {
             if (!Fld1.FldIsCustom)
                 iChkFldCnt++;
@@ -1135,14 +1135,12 @@ namespace DORLERO
                                     foreach (AGPRelation rt in md.Relations)
                                     {
                                         if (rt.MasterField == aNewName[i]) rt.MasterField = aOldField[i];
-                                        if (rt.DetailField == aNewName[i]) rt.DetailField = aOldField[i];
                                     }
                                 }
                                 if (md.DetailTable == ProjTbl.TblName)
                                 {
                                     foreach (AGPRelation rt in md.Relations)
                                     {
-                                        if (rt.MasterField == aNewName[i]) rt.MasterField = aOldField[i];
                                         if (rt.DetailField == aNewName[i]) rt.DetailField = aOldField[i];
                                     }
                                 }

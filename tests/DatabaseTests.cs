@@ -204,6 +204,11 @@ namespace AGPTests
 				Assert.False(rpt.FieldItem("total").FldAdd);
 				Assert.False(agp.LoadReport("rpt2", "nosuch"));
 				Assert.Equal("Table/View nosuch not exist or loaded.", agp.ProjErr);
+				db.Execute("ALTER TABLE orders DROP customer_id");
+				agp.Project.DB.TableItem("orders").DeleteField("customer_id");
+				Assert.Equal(1, agp.CheckDB()); // the report keeps the source's deleted field
+				agp.SyncReport("rpt");
+				Assert.False(rpt.FieldExist("customer_id"));
 
 				agp.LoadCustomField("orders", "double_total", "total * 2");
 				Assert.Equal(1, agp.CheckDB()); // the report lacks the source's new field
@@ -217,7 +222,7 @@ namespace AGPTests
 		{
 			using (Host.Database db = NewDb())
 			using (Host.Database link = NewDb()) {
-				AGP agp = Open(db);
+				AGP agp = Open(db, "1\n"); // link's fullname is the old name
 				string id = LoadLink(agp, link.Name, Host.DbPwd);
 				Assert.Equal(link.Name, id);
 				Assert.Equal("MySQL", agp.Project.LinkDBItem(id).DBType);
@@ -226,6 +231,8 @@ namespace AGPTests
 				Assert.Equal("LINKTABLE", lcust.TblType);
 				Assert.Equal("customers", lcust.LinkTableName);
 				Assert.Equal(3, lcust.FieldCount);
+				Assert.True(agp.LoadCustomField("lcust", "double_id", "id * 2"), agp.ProjErr); // asked of the link database's table
+				agp.UnloadCustomField("lcust", "double_id");
 				agp.LoadLinkTable(id, "orders", "lcust");
 				Assert.Equal("Table 'lcust' already exists.", agp.ProjErr);
 
@@ -236,6 +243,13 @@ namespace AGPTests
 				link.Execute("ALTER TABLE customers DROP email");
 				Assert.True(agp.SyncLinkDB(id, link.Name, "MySQL", "", "", false, "", "", Host.DbHost, Host.DbPort, Host.DbUser, Host.DbPwd, "", "", "", ""));
 				Assert.False(lcust.FieldExist("email"));
+				agp.AddMasterDetail("lcust", "customers");
+				agp.AddMasterDetailRelation("lcust", "customers", "name", "name");
+				link.Execute("ALTER TABLE customers CHANGE name fullname VARCHAR(50) NOT NULL");
+				agp.SyncLinkTable("lcust");
+				Assert.True(lcust.FieldExist("fullname"));
+				Assert.Equal("fullname", agp.Project.MasterDetailItem("lcust", "customers").MasterField(1));
+				Assert.Equal("name", agp.Project.MasterDetailItem("lcust", "customers").DetailField(1)); // the other table's field is kept
 
 				Assert.Equal(string.Empty, LoadLink(agp, link.Name, "wrong"));
 				Assert.Contains("Access denied", agp.ProjErr);
@@ -276,6 +290,10 @@ namespace AGPTests
 				AGP agp = Open(db);
 				agp.LoadCustomView("cv", "SELECT * FROM orders", false);
 				agp.LoadReport("rpt", "orders");
+				agp.AddMasterDetail("customers", "orders");
+				agp.AddMasterDetailRelation("customers", "orders", "level", "customer_id");
+				agp.AddMasterDetail("customers", "big_orders");
+				agp.AddMasterDetailRelation("customers", "big_orders", "level", "id");
 				Assert.Equal(0, agp.CheckDB());
 				db.Execute("ALTER TABLE orders ADD note VARCHAR(20)", "ALTER TABLE customers DROP level", "CREATE TABLE customers_log (id INT PRIMARY KEY, note VARCHAR(20))");
 				Assert.Equal(8, agp.CheckDB()); // orders: changed + added field, customers: changed + deleted field, cv: added field, customers_log: table + 2 fields
@@ -289,6 +307,7 @@ namespace AGPTests
 				Assert.True(schema.TableItem("rpt").FieldExist("note"));
 				AGPTable added = schema.TableItem("customers_log");
 				Assert.True(added.TblLoaded && added.TblGen);
+				Assert.Equal(0, agp.Project.MasterDetailCount); // both pairs on the deleted master field
 				string log = File.ReadAllText(agp.Project.SyncLog);
 				Assert.Contains("ADDED   : (Field) orders->note", log);
 				Assert.Contains("DELETED : (Field) customers->level", log);
@@ -327,16 +346,21 @@ namespace AGPTests
 		[Fact]
 		public void SyncTableMapsRenamedFieldsAsAnswered()
 		{
-			using (Host.Database db = NewDb()) {
+			using (Host.Database db = NewDb("CREATE TABLE notes (id INT PRIMARY KEY, name VARCHAR(50))")) {
 				AGP agp = Open(db, "1\n\n"); // fullname is the old name (option 1), grade is new (no answer)
 				AGPTable customers = agp.Project.DB.TableItem("customers");
 				customers.FieldItem("name").FldCaption = "Customer name";
+				agp.AddMasterDetail("customers", "notes");
+				agp.AddMasterDetailRelation("customers", "notes", "name", "name");
 				db.Execute("ALTER TABLE customers CHANGE name fullname VARCHAR(50) NOT NULL", "ALTER TABLE customers CHANGE level grade ENUM('gold','silver')");
 				Assert.True(agp.CheckTable("customers") > 0);
 				agp.SyncTable("customers");
 				Assert.Equal(new[] { "id", "fullname", "grade" }, customers._Fields.Select(f => f.FldName));
 				Assert.Equal("Customer name", customers.FieldItem("fullname").FldCaption);
 				Assert.Equal("grade", customers.FieldItem("grade").FldCaption);
+				AGPMasterDetail md = agp.Project.MasterDetailItem("customers", "notes");
+				Assert.Equal("fullname", md.MasterField(1));
+				Assert.Equal("name", md.DetailField(1)); // the detail table's own field is kept
 				string log = File.ReadAllText(agp.Project.SyncLog);
 				Assert.Contains("CHANGED : (Field) customers->name - Rename name to fullname", log);
 				Assert.Contains("DELETED : (Field) customers->level", log);

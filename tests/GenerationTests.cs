@@ -122,5 +122,46 @@ namespace AGPTests
 				Assert.Equal(gen, File.Exists(Path.Combine(agp.Project.Destination, "img", "logo.png")));
 			}
 		}
+
+		[Fact]
+		public void FieldPagesCustomFilesAndKeySessionFiles()
+		{
+			string dir = Host.TempDir(), name = "t" + Guid.NewGuid().ToString("N");
+			Directory.CreateDirectory(Path.Combine(dir, name));
+			File.WriteAllText(Path.Combine(dir, name, "control.xml"), "<PHPMaker version=\"15.0\">" +
+				"<control id=\"home\" type=\"other\" ofile=\"home\" oext=\"php\"><session type=\"key\" value=\"home\" ifile=\"home.php\"/></control>" +
+				"<control id=\"list\" type=\"table\" ofile=\"list\" oext=\"php\" ifiles=\"list.php\"><session type=\"key\" value=\"list\"/></control>" +
+				"<control id=\"view\" type=\"field\" ofile=\"view\" oext=\"php\" ifiles=\"view.php\"><session type=\"key\" value=\"view\"/></control>" +
+				"<control id=\"custom\" type=\"report\" ifiles=\"custom.php\"><session type=\"key\" value=\"custom\"/></control></PHPMaker>");
+			foreach (string f in new[] { "home", "list", "view", "custom" })
+				File.WriteAllText(Path.Combine(dir, name, f + ".php"), "<!--##session " + f + "##-->" + f + " <!--##=CurrentTable" + (f == "view" ? " + ' ' + CurrentField" : "") + "##--><!--##/session##-->");
+			ZipFile.CreateFromDirectory(Path.Combine(dir, name), Path.Combine(dir, name + ".zip"));
+			AGP agp = Host.NewAGP();
+			Host.AddTables(agp);
+			agp.Project.DB.TableItem("orders").FieldItem("total").FldGenerate = true;
+			agp.Project.DB.AddTable("faq"); // a custom file with a short name and header/footer
+			AGPTable faq = agp.Project.DB.TableItem("faq");
+			faq.TblType = "REPORT";
+			faq.TblReportType = "custom";
+			faq.IncludeFiles = true;
+			faq.TblLoaded = true;
+			faq.TblGen = true;
+			agp.Project.Template = Path.Combine(dir, name + ".zip");
+			agp.Project.Destination = Host.TempDir();
+			agp.GenCheck();
+			string script = agp.GenScript();
+			agp.RunCacheScript();
+			Assert.Equal("view orders total", File.ReadAllText(Path.Combine(agp.Project.Destination, "orders_totalview.php")));
+			Assert.Equal("custom faq", File.ReadAllText(Path.Combine(agp.Project.Destination, "faq")));
+
+			Assert.True(agp.Project.Controls.First(c => c.CtrlID == "home").CtrlGen);
+			agp.GenCheck();
+			agp.GenScript();
+			Assert.False(agp.Project.Controls.First(c => c.CtrlID == "home").CtrlGen); // cached
+			File.SetLastWriteTime(Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(script)), "Script", "home.php"), DateTime.Now.AddMinutes(1));
+			agp.GenCheck();
+			agp.GenScript();
+			Assert.True(agp.Project.Controls.First(c => c.CtrlID == "home").CtrlGen); // its key session file changed
+		}
 	}
 }

@@ -86,6 +86,11 @@ namespace AGPTests
 			Assert.Equal("Umsatz", agp.Project.Language.GetMenuPhrase("de", "10001", "MenuText"));
 			Assert.Equal(file, agp.Project.AppRelatedProject);
 			Assert.Contains("AppCompat=\"1\"", File.ReadAllText(file)); // the related project is told about this one
+			AGPControl control = agp.Project.Controls[0];
+			agp.Project.Template = string.Empty; // this project's template is gone
+			Assert.False(agp.LoadMenuFromProj(file));
+			Assert.Equal("Load template file failed. ", agp.ProjErr);
+			Assert.Same(control, agp.Project.Controls[0]); // this project's controls are not the related project's
 			File.WriteAllText(file, "<Project Product=\"PHPMaker\"><Menu MenuID=\"1\"/></Project>");
 			Assert.False(agp.LoadMenuFromProj(file));
 			Assert.Equal("Incorrect product name 'PHPMaker' for project file", agp.ProjErr);

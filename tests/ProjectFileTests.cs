@@ -33,6 +33,7 @@ namespace AGPTests
 		{
 			string file = Path.Combine(Host.TempDir(), "shop.pmp");
 			AGP agp = NewFullProject();
+			agp.Project.DB.TableItem("customers").FieldItem("name").FldSize = 4294967295; // a long text column
 			agp.Save(file);
 			Assert.True(string.IsNullOrEmpty(agp.ProjErr));
 			Assert.False(agp.IsDirty());
@@ -40,6 +41,7 @@ namespace AGPTests
 			agp = Host.NewAGP();
 			agp.Load(file, false);
 			Assert.True(string.IsNullOrEmpty(agp.ProjErr));
+			Assert.Equal(4294967295, agp.Project.DB.TableItem("customers").FieldItem("name").FldSize);
 			Assert.Equal("customer_id", agp.Project.DB.TableItem("orders").FieldItem(2).FldName);
 			Assert.Equal(true, agp.GetExtProjAtt("CAPTCHA", "UseReCaptcha"));
 			Assert.Equal("aftershock", agp.GetExtProjAtt("CAPTCHA", "Font")); // default from the extension XML

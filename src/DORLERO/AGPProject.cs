@@ -4908,7 +4908,7 @@ namespace DORLERO {
 					return c;
 				}
 			} else if (Index is short || Index is int) { // By index
-				int i = (int)Index;
+				int i = Convert.ToInt32(Index);
 				if (i >= 1 && i <= ControlCount) {
 					m_CurrentControlIndex = i;
 					AGPControl c = Controls.ElementAt(i - 1);

@@ -616,7 +616,7 @@ namespace DORLERO
 		// Escape regex special characters
 		private string EscapeRegEx(string sPattern)
         {
-			return sPattern.Replace("\\", "\\\\");
+			return Regex.Escape(sPattern);
         }
 
 		#endregion
@@ -827,7 +827,7 @@ namespace DORLERO
 				AGPVars.STATUS.ShowStatus2(lhWnd, statusTitle);
 				AGPVars.STATUS.DispStatus("Please wait...");
 				using (var repo = new Repository(sBackupFolder)) { // From Settings -> General -> App backup folder
-					var activeBranch = repo.Branches.ElementAt(0); // Git branch
+					var activeBranch = repo.Head; // Git branch
 					if (commitId?.ToLower() == "head") { // Get latest version
 						Commands.Checkout(repo, activeBranch);
 					}
@@ -847,11 +847,13 @@ namespace DORLERO
 					}
 
 					// Copy project file
-					File.Copy(fileNameInGit, projFile, true);
-
-					// Checkout latest version
-					if (commitId?.ToLower() != "head") // Previous version
-						Commands.Checkout(repo, activeBranch);
+					try {
+						File.Copy(fileNameInGit, projFile, true);
+					} finally {
+						// Checkout latest version
+						if (commitId?.ToLower() != "head") // Previous version
+							Commands.Checkout(repo, activeBranch);
+					}
 
 					AGPVars.STATUS.CloseStatus();
 					return true;

@@ -43,6 +43,7 @@ namespace DORLERO {
 							p.SetValue(this, Value, null);
 					}
 				}
+				FieldKey.Close();
 			}
 		} // LoadDefault
 
@@ -322,7 +323,7 @@ namespace DORLERO {
 				return FldSize.ToString();
 			}
 			set {
-				FldSize = Convert.ToInt32(string.IsNullOrEmpty(value) ? "0" : value);
+				FldSize = Convert.ToInt64(string.IsNullOrEmpty(value) ? "0" : value);
 			}
 		} // FldSize
 

@@ -510,6 +510,7 @@ namespace DORLERO
 				if (rKey == null)
 					return String.Empty;
 				object retObj = rKey.GetValue(sKey, String.Empty);
+				rKey.Close();
 				return (retObj != null ? retObj.ToString() : String.Empty);
 			}
 			catch (System.Exception e)
@@ -534,6 +535,7 @@ namespace DORLERO
 				if (type == RegistryValueKind.String && (val is bool))
 					value = ((bool)val ? "True" : "False");
 				rKey.SetValue(sKey, value, type);
+				rKey.Close();
 			}
 			catch (System.Exception e)
 			{

@@ -207,6 +207,8 @@ namespace DORLERO
 
 		public static bool IsPopupCalendar()
 		{
+			if (AGPVars.PROJ == null)
+				return false;
 			foreach (AGPTable tbl in AGPVars.PROJ.DB._Tables)
 				if (tbl.TblGen)
 					foreach (AGPField fld in tbl._Fields)

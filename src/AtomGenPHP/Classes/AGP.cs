@@ -60,14 +60,18 @@ namespace DORLERO
             string projTemplate = common.GetNodeAtt(projNode, "Template");
             bool bCtrlLoaded = false;
             string ScriptFolder = string.Empty;
+            List<AGPControl> projControls = new List<AGPControl>(); // the related project's controls, the current project's are kept
+            Dictionary<string, string> projControlFileMetaData = new Dictionary<string, string>();
             if (System.IO.File.Exists(projTemplate))
             {
                 ScriptFolder = GetTemplateFolder(projTemplate, "Script", false, true, true, false);
                 if (!string.IsNullOrEmpty(ScriptFolder))
-                    bCtrlLoaded = Project.LoadControls(ScriptFolder + "\\control.xml", ref Project.Controls, ref Project.ControlFileMetaData, false);
+                    bCtrlLoaded = Project.LoadControls(ScriptFolder + "\\control.xml", ref projControls, ref projControlFileMetaData, false);
                 else
                     Project.ProjErr = "Incorrect template file used: " + projTemplate;
             }
+            else
+                Project.ProjErr = "Incorrect template file used: " + projTemplate;
             if (!bCtrlLoaded)
             {
                 return false;
@@ -110,7 +114,7 @@ namespace DORLERO
                 int MenuDisplayOrder = 0;
                 int.TryParse(common.GetNodeAtt(menuNode, "MenuDisplayOrder"), out MenuDisplayOrder);
                 string MenuIconClass = common.GetNodeAtt(menuNode, "MenuIconClass");
-                orgTblName = MenuCustomUrl == "1" ? MenuUrl : GenTableFileName(projNode, Project.Controls, MenuUrl, ProductVer);
+                orgTblName = MenuCustomUrl == "1" ? MenuUrl : GenTableFileName(projNode, projControls, MenuUrl, ProductVer);
                 string MenuAnonymous = GetTableAtt(projNode, MenuUrl, "TblAnonymous");
                 string MenuSecurity = GetTableAtt(projNode, MenuUrl, "TblSecurity");
 
@@ -486,6 +490,9 @@ namespace DORLERO
                 }
             }
             // Change MenuItems which MenuId is changed (because of deletion), in order to keep the correct parent/child structure. Also need to update MenuId in phrase.xml because of changed MenuId.
+            List<string> phraseMenuIds = new List<string>(); // the phrases' MenuIds before any is replaced
+            foreach (XmlNode menuNode in menuPhraseNodes)
+                phraseMenuIds.Add(common.GetNodeAtt(menuNode, "MenuId"));
             foreach (KeyValuePair<int, int> replaceId in collectionReplaceId) {
                 foreach (XmlNode menuNode in menuNodes) {
                     int MenuParentID = -1;
@@ -500,9 +507,9 @@ namespace DORLERO
                         }
                     }
                 }
-                foreach (XmlNode menuNode in menuPhraseNodes) {
-                    if (common.GetNodeAtt(menuNode, "MenuId") == replaceId.Key.ToString())
-                        ((XmlElement)menuNode).SetAttribute("MenuId", replaceId.Value.ToString());
+                for (int i = 0; i < menuPhraseNodes.Count; i++) {
+                    if (phraseMenuIds[i] == replaceId.Key.ToString())
+                        ((XmlElement)menuPhraseNodes[i]).SetAttribute("MenuId", replaceId.Value.ToString());
                 }
             }
 
@@ -638,6 +645,8 @@ namespace DORLERO
                 foreach (string subkey2 in subkeys) {
                     CopySectionFromLocalMachine(sSectionKey + "\\" + subkey2);
                 }
+                myKey.Close();
+                sk1.Close();
             } catch (Exception) {
             }
         } // end CopySectionFromLocalMachine

@@ -22,9 +22,10 @@ namespace DORLERO
 
 		public bool Load(string file)
 		{
+			XmlTextReader theReader = null;
 			try
 			{
-				var theReader = new XmlTextReader(file);
+				theReader = new XmlTextReader(file);
 				theReader.XmlResolver = null;
 				theReader.WhitespaceHandling = WhitespaceHandling.None;
 				while (!theReader.EOF)
@@ -44,6 +45,10 @@ namespace DORLERO
 				if (AGPVars.PROJ != null)
 					AGPVars.PROJ.ProjErr = "Load keyword file " + common.GetFileName(file) + " failed.";
 				return false;
+			}
+			finally
+			{
+				theReader?.Close();
 			}
 		}
 

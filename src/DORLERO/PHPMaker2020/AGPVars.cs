@@ -337,7 +337,7 @@ namespace DORLERO {
 
 		internal static string ewZeroPad(string m, int t)
 		{
-			return new string('0', t - m.Length) + m;
+			return new string('0', Math.Max(t - m.Length, 0)) + m;
 		}
 
 		internal static string strfieldNameV(string v)

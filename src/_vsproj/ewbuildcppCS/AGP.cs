@@ -79,12 +79,13 @@ namespace DORLERO
 		// Write sync log
 		private void WriteSyncLog()
 		{
-			string s_datetime = DateTime.Now.Year + "-" +
-				common.ZeroPad(DateTime.Now.Month, 2) + "-" +
-				common.ZeroPad(DateTime.Now.Day, 2) + " " +
-				common.ZeroPad(DateTime.Now.Hour, 2) + ":" +
-				common.ZeroPad(DateTime.Now.Minute, 2) + ":" +
-				common.ZeroPad(DateTime.Now.Second, 2);
+			DateTime now = DateTime.Now; // one moment for every part
+			string s_datetime = now.Year + "-" +
+				common.ZeroPad(now.Month, 2) + "-" +
+				common.ZeroPad(now.Day, 2) + " " +
+				common.ZeroPad(now.Hour, 2) + ":" +
+				common.ZeroPad(now.Minute, 2) + ":" +
+				common.ZeroPad(now.Second, 2);
 			string s_filename = AGPVars.ReportFolder + "\\" + Project.ProjVar + "_" + s_datetime.Replace("-", "").Replace(":", "").Replace(" ", "") + ".log";
 			List<AGSyncItem> list = this.SyncList.OrderBy(s => s.ItemTableName).ThenBy(s => s.ItemFieldName).ToList();
 			using (StreamWriter writer = new StreamWriter(File.Open(s_filename, FileMode.Append), Encoding.UTF8)) {
@@ -180,7 +181,7 @@ namespace DORLERO
                                 if (File.Exists(TemplateFile))
                                 {
                                     string dir = TemplateFolder.Replace("/", "\\");
-                                    if (dir.Substring(dir.Length) == "\\")
+                                    if (dir.Substring(dir.Length - 1) == "\\")
                                         dir = dir.Substring(0, dir.Length - 1);
                                     if (Directory.Exists(dir))
                                         Directory.Delete(dir, true);
@@ -301,7 +302,7 @@ namespace DORLERO
                                 if (tbl.ControlList.ItemExist(c)) {
 									if (ctrl.CtrlID == "custom") {
 										tbl.ControlList.Item(c).ItemHasHeaderFooter = 
-											tbl.IncludeFiles && tbl.TblName.Substring(tbl.TblName.Length - 4).ToLowerInvariant() == ".php"; // Must have header/footer
+											tbl.IncludeFiles && tbl.TblName.ToLowerInvariant().EndsWith(".php"); // Must have header/footer
 									} else {
 										tbl.ControlList.Item(c).ItemHasHeaderFooter = ctrl.CtrlHasHeaderFooter;
 									}

@@ -249,7 +249,7 @@ namespace DORLERO
 					if (tbl.TblType == "CUSTOMVIEW") {
 						sTmpSQL = "(" + tbl.TblCustomSQL + ") EW_TMP_TABLE";
 					} else {
-						sTmpSQL = AGPVars.QuotedName(tbl.TblName, sQuoteS, sQuoteE);
+						sTmpSQL = AGPVars.QuotedName(linkDb != null ? tbl.LinkTableName : tbl.TblName, sQuoteS, sQuoteE);
 						//has schema?
 						if (!String.IsNullOrEmpty(tbl.TblSchema))
 							sTmpSQL = AGPVars.QuotedName(tbl.TblSchema, sQuoteS, sQuoteE) + "." + sTmpSQL;
@@ -634,10 +634,12 @@ namespace DORLERO
 					string strExtName = sk2.GetValue("Name", String.Empty).ToString();
 					string strTemplate = sk2.GetValue("Template", String.Empty).ToString();
 					string strXmlFile = sk2.GetValue("XmlFile", String.Empty).ToString();
+					sk2.Close();
 	
 					//add extensions
 					AddExtension(strExtName, strTemplate, strXmlFile);
 				}
+				sk1.Close();
 			}
 			catch (Exception)
 			{

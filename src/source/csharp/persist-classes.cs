@@ -158,11 +158,11 @@ namespace DORLERO
                 }
 
                 // Check if '=' found
-                string sYN = sSrc.Substring(eIdx + cStartStr.Length, 1);
+                string sYN = eIdx + cStartStr.Length < sSrc.Length ? sSrc.Substring(eIdx + cStartStr.Length, 1) : string.Empty;
                 Execute = cSpecialBlocks.IndexOf(sYN) < 0;
 
                 // Find end string
-                int eIdx3 = sSrc.IndexOf(cEndStr, eIdx, StringComparison.InvariantCultureIgnoreCase);
+                int eIdx3 = sSrc.IndexOf(cEndStr, eIdx + cStartStr.Length, StringComparison.InvariantCultureIgnoreCase);
                 if (eIdx3 >= 0)
                 {
                     // Nested blocks checking

@@ -2025,6 +2025,7 @@ namespace DORLERO
 						}
 					}
 				}
+				rks.Close();
 			}
 		}
 		#endregion

@@ -27,21 +27,32 @@ function outputName(tblVar, ofile) {
 	return PROJ.OutputNameLCase ? name.toLowerCase() : name;
 }
 
-// Write the output of each control module into the destination (table controls once per generated table)
+// Table and field pages that the generated script queues: output file, control module, table and field
+let queue = [];
+global.generateFile = function (file, fileOnly, module, ctrlId, table, field) {
+	queue.push({ file: file, module: module, table: table, field: field || "" });
+};
+
+function writeFile(file, text) {
+	fs.mkdirSync(path.dirname(file), { recursive: true });
+	fs.writeFileSync(file, text);
+	console.log("Generated " + file);
+}
+
+// Write the output of each other control module into the destination, then the queued pages
 global.GenerateAllFiles = function () {
 	for (let ctrl of CONTROLS) {
 		let module = global[ctrl.CtrlID.replace(/\./g, "_") + ctrl.CtrlTagExt];
 		let id = ctrl.CtrlID + (ctrl.CtrlTagExt ? "|" + ctrl.CtrlTagExt : "");
-		if (typeof module != "function")
+		if (typeof module != "function" || ctrl.CtrlType == "table" || !genItem(PROJ.OtherGenList, id))
 			continue;
-		let tables = (ctrl.CtrlType == "table") ? DB.Tables.filter(t => t.TblGen && genItem(t.TblGenList, id)) : (genItem(PROJ.OtherGenList, id) ? [null] : []);
-		for (let t of tables) {
-			global.CurrentTable = t ? t.TblName : "";
-			let name = outputName(t ? t.TblVar : "", ctrl.CtrlOFile) + "." + (ctrl.CtrlOExt == "*" ? "php" : ctrl.CtrlOExt);
-			let file = path.join(PROJ.Destination, ctrl.CtrlOFolder, name);
-			fs.mkdirSync(path.dirname(file), { recursive: true });
-			fs.writeFileSync(file, module());
-			console.log("Generated " + file);
-		}
+		global.CurrentTable = "";
+		let name = outputName("", ctrl.CtrlOFile) + "." + (ctrl.CtrlOExt == "*" ? "php" : ctrl.CtrlOExt);
+		writeFile(path.join(PROJ.Destination, ctrl.CtrlOFolder, name), module());
+	}
+	for (let q of queue) {
+		global.CurrentTable = q.table;
+		global.CurrentField = q.field;
+		writeFile(q.file, q.module());
 	}
 };

@@ -9,7 +9,7 @@ namespace DORLERO {
 	public partial class AGP {
 
 		private void SyncMasterDetails() {
-			Dictionary<string, string> mds = new Dictionary<string, string>();
+			List<KeyValuePair<string, string>> mds = new List<KeyValuePair<string, string>>(); // master/detail pairs, several may share a master
 			foreach (AGPMasterDetail masterdetail in Project.MasterDetails) {
 				bool dbOK = Project.DB.TableExist(masterdetail.MasterTable) && Project.DB.TableExist(masterdetail.DetailTable);
 				if (dbOK) {
@@ -23,8 +23,8 @@ namespace DORLERO {
 					}
 				}
 				if (!dbOK)
-					if (!mds.ContainsKey(masterdetail.MasterTable))
-						mds.Add(masterdetail.MasterTable, masterdetail.DetailTable);
+					if (!mds.Contains(new KeyValuePair<string, string>(masterdetail.MasterTable, masterdetail.DetailTable)))
+						mds.Add(new KeyValuePair<string, string>(masterdetail.MasterTable, masterdetail.DetailTable));
 			}
 			foreach (KeyValuePair<string, string> md in mds)
 				Project.DeleteMasterDetail(md.Key, md.Value);
@@ -57,9 +57,10 @@ namespace DORLERO {
 				string optFormatJson = common.LoadRegValue("HKCU", common.reg_Section_Settings_General, "FormatJson");
 				bool strFormatJson = common.ConvertToBoolean(optFormatJson);
 				string strJson = Newtonsoft.Json.JsonConvert.SerializeObject(Project, (strFormatJson ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None));
-				TextWriter txtProject = new StreamWriter(jsonFile);
-				txtProject.Write(strJson);
-				txtProject.Close();
+				using (TextWriter txtProject = new StreamWriter(jsonFile)) {
+					txtProject.Write(strJson);
+					txtProject.Close();
+				}
 			} catch (Exception e) {
 				Project.ProjErr = e.Message;
 			}
@@ -93,9 +94,10 @@ namespace DORLERO {
 
 				XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
 				ns.Add("", "");
-				TextWriter txtProject = new StreamWriter(projFile);
-				xmlProject.Serialize(txtProject, Project, ns);
-				txtProject.Close();
+				using (TextWriter txtProject = new StreamWriter(projFile)) {
+					xmlProject.Serialize(txtProject, Project, ns);
+					txtProject.Close();
+				}
 
 				// Reset is dirty flag
 				ResetDirtyFlag();
@@ -128,9 +130,10 @@ namespace DORLERO {
 			try {
 				XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
 				ns.Add("", "");
-				TextWriter txtProject = new StreamWriter(FileName);
-				xmlProject.Serialize(txtProject, Phrases, ns);
-				txtProject.Close();
+				using (TextWriter txtProject = new StreamWriter(FileName)) {
+					xmlProject.Serialize(txtProject, Phrases, ns);
+					txtProject.Close();
+				}
 				return true;
 			} catch (Exception e) {
 				Project.ProjErr = e.Message;
@@ -183,7 +186,8 @@ namespace DORLERO {
 						sw.Write(sData);
 					}
 				}
-			} catch (Exception) {
+			} catch (Exception e) {
+				Project.ProjErr = e.Message;
 			}
 		}
 

@@ -410,7 +410,6 @@ namespace DORLERO
                         foreach (XmlNode fieldNode in fieldNodes)
                         {
                             string fieldid = common.GetNodeAtt(fieldNode, "id");
-                            j++;
                             XmlNodeList phraseNodes = fieldNode.SelectNodes("phrase");
                             string objFieldStream = string.Empty;
                             foreach(XmlNode phraseNode2 in phraseNodes)
@@ -441,7 +440,7 @@ namespace DORLERO
                                 }
                             }
                             if (!string.IsNullOrEmpty(objFieldStream))
-                                objStream.Add("\"" + AGPVars.JsEncode2(fieldid) + "\": {" + objFieldStream + "}" + (j < fieldNodes.Count ? ", " : string.Empty));
+                                objStream.Add((j++ > 0 ? ", " : string.Empty) + "\"" + AGPVars.JsEncode2(fieldid) + "\": {" + objFieldStream + "}");
                         }
                         objStream.Add("}");
                         objStream.Add("}" + (i < nodes.Count ? "," : string.Empty) + "\r\n");
@@ -580,8 +579,6 @@ namespace DORLERO
         private int GenTableScript(AGPTable Tbl, bool testrun)
         {
             int intCnt = 0;
-            if (!testrun)
-                return intCnt;
             for (int i = 1; i <= Project.ControlCount; i++) {
                 AGPControl ctrl = Project.ControlItem(i);
                 bool generate = GenTableUnit(Tbl, ctrl.CtrlID, ctrl.CtrlType, ctrl.CtrlCond);
@@ -674,8 +671,6 @@ namespace DORLERO
         private int GenFieldScript(AGPField Fld, bool testrun)
         {
             int intCnt = 0;
-            if (!testrun)
-                return intCnt;
 
             // Check any controls marked as generate
             bool doGenFld = Fld.FldGenerate;

@@ -65,16 +65,12 @@ namespace DORLERO
                                     {
                                         if (Rel.MasterField == newnames[i])
                                             Rel.MasterField = oldnames[i];
-                                        if (Rel.DetailField == newnames[i])
-                                            Rel.DetailField = oldnames[i];
                                     }
                                 }
                                 if (Md.DetailTable == Tbl.TblName)
                                 {
                                     foreach (AGPRelation Rel in Md.Relations)
                                     {
-                                        if (Rel.MasterField == newnames[i])
-                                            Rel.MasterField = oldnames[i];
                                         if (Rel.DetailField == newnames[i])
                                             Rel.DetailField = oldnames[i];
                                     }

@@ -874,7 +874,7 @@ namespace DORLERO
                 case "ODBC":
                     strDBName = !String.IsNullOrEmpty(sDbName) ? sDbName : "ODBC";
                     if (String.IsNullOrEmpty(sConnStr))
-                        sConnStr = "dsn=" + sDbName + ";uid=" + sUID + ";pwd=" + sPwd;
+                        sConnStr = "dsn=" + strDBName + ";uid=" + sUID + ";pwd=" + sPwd;
                     break;
                 default:
                     strDBName = !String.IsNullOrEmpty(sDbName) ? sDbName : "DB";
@@ -924,7 +924,8 @@ namespace DORLERO
             {
                 if (String.IsNullOrEmpty(sDbName))
                     sDbName = "ODBC";                
-                sConnStr = "dsn=" + sDbName + ";uid=" + sUID + ";pwd=" + sPwd;
+                if (String.IsNullOrEmpty(sConnStr))
+                    sConnStr = "dsn=" + sDbName + ";uid=" + sUID + ";pwd=" + sPwd;
             }
             AGPDatabase tDatabase = new AGPDatabase();
             int iReturn = tDatabase.LoadDb(sDbName, sDbType, sPath, sPhyPath, bDBUseServerMapPath, sConnStr,

@@ -20,10 +20,10 @@ function genItem(list, id) {
 	return (list || "").split(",").some(s => s.substring(0, s.lastIndexOf("=")) == id && (s.substring(s.lastIndexOf("=") + 1) & 1) == 1);
 }
 
-// Output file name of a control by the project's output name type (prefix, infix, suffix), as the generation list names it
-function outputName(tblVar, ofile) {
+// Output file name of an other control by the project's output name type (prefix, suffix), as the generation list names it
+function outputName(ofile) {
 	let type = (PROJ.OutputNameType || "").toLowerCase(), ext = PROJ.OutputNameExt || "";
-	let name = (type == "prefix") ? ext + tblVar + ofile : (type == "infix" && tblVar) ? tblVar + ext + ofile : (type == "suffix") ? tblVar + ofile + ext : tblVar + ofile;
+	let name = (type == "prefix") ? ext + ofile : (type == "suffix") ? ofile + ext : ofile;
 	return PROJ.OutputNameLCase ? name.toLowerCase() : name;
 }
 
@@ -47,7 +47,7 @@ global.GenerateAllFiles = function () {
 		if (typeof module != "function" || ctrl.CtrlType == "table" || !genItem(PROJ.OtherGenList, id))
 			continue;
 		global.CurrentTable = "";
-		let name = outputName("", ctrl.CtrlOFile) + "." + (ctrl.CtrlOExt == "*" ? "php" : ctrl.CtrlOExt);
+		let name = outputName(ctrl.CtrlOFile) + "." + (ctrl.CtrlOExt == "*" ? "php" : ctrl.CtrlOExt);
 		writeFile(path.join(PROJ.Destination, ctrl.CtrlOFolder, name), module());
 	}
 	for (let q of queue) {

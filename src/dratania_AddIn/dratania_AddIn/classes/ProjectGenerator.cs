@@ -9,7 +9,7 @@ namespace DORLERO {
 	public partial class AGP {
 
 		private void SyncMasterDetails() {
-			List<KeyValuePair<string, string>> mds = new List<KeyValuePair<string, string>>(); // master/detail pairs, several may share a master
+			List<AGPMasterDetail> mds = new List<AGPMasterDetail>(); // several may share a master
 			foreach (AGPMasterDetail masterdetail in Project.MasterDetails) {
 				bool dbOK = Project.DB.TableExist(masterdetail.MasterTable) && Project.DB.TableExist(masterdetail.DetailTable);
 				if (dbOK) {
@@ -23,11 +23,11 @@ namespace DORLERO {
 					}
 				}
 				if (!dbOK)
-					if (!mds.Contains(new KeyValuePair<string, string>(masterdetail.MasterTable, masterdetail.DetailTable)))
-						mds.Add(new KeyValuePair<string, string>(masterdetail.MasterTable, masterdetail.DetailTable));
+					if (!mds.Contains(masterdetail))
+						mds.Add(masterdetail);
 			}
-			foreach (KeyValuePair<string, string> md in mds)
-				Project.DeleteMasterDetail(md.Key, md.Value);
+			foreach (AGPMasterDetail md in mds)
+				Project.DeleteMasterDetail(md.MasterTable, md.DetailTable);
 		}
 		//sync menu with tables
 		private void SyncMenu() {

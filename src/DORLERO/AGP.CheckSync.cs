@@ -79,8 +79,8 @@ namespace DORLERO
         }
 
         // Show status
-        string sMsg1 = "Loading "+sTableName;
-        AGPVars.STATUS.ShowStatus2(this.lhWnd, sMsg1);
+        string sMsg = "Loading "+sTableName;
+        AGPVars.STATUS.ShowStatus2(this.lhWnd, sMsg);
         AGPVars.STATUS.DispStatus("Please wait...");
         Application.DoEvents();
 
@@ -260,8 +260,8 @@ namespace DORLERO
         // Show status
         if (string.IsNullOrEmpty(TableName))
         {
-            string sMsg3 = "Checking Database";
-            AGPVars.STATUS.ShowStatus2(this.lhWnd, sMsg3);
+            string sMsg = "Checking Database";
+            AGPVars.STATUS.ShowStatus2(this.lhWnd, sMsg);
             AGPVars.STATUS.DispStatus("Please wait...");
         }
 
@@ -281,11 +281,11 @@ namespace DORLERO
                 {
                     AGPTable ProjTbl = Project.DB.TableItem(SchemaTbl.TblName);
                     // Get field count (non-custom fields)
-                    int iIdxTableCnt = 0;
+                    int iChkFldCnt = 0;
                     foreach (AGPField FldTbl in ProjTbl._Fields)
                     {
                         if (!FldTbl.FldIsCustom)
-                            iIdxTableCnt++;
+                            iChkFldCnt++;
                     }
                     // Check table type & fields
                     if (ProjTbl.TblType == "TABLE" || ProjTbl.TblType == "VIEW")
@@ -328,9 +328,9 @@ namespace DORLERO
                                     bChgField = true;
                                 }
                             }
-                            if (SchemaTbl.FieldCount != iIdxTableCnt || bChgField)
+                            if (SchemaTbl.FieldCount != iChkFldCnt || bChgField)
                                 iChgTblCnt++;
-                            iDelFldCnt1 = iIdxTableCnt - (iChgFldCnt1 + iSameFldCnt1);
+                            iDelFldCnt1 = iChkFldCnt - (iChgFldCnt1 + iSameFldCnt1);
                         }
                     }
                 }
@@ -549,7 +549,6 @@ namespace DORLERO
         }
 
         // Check table type & fields
-        bool bChgField = false;
         AGPTable SchemaTbl = Project.CustomViewSchema.TableItem(1);
         foreach (AGPField SchemaFld in SchemaTbl._Fields)
         {
@@ -567,7 +566,6 @@ namespace DORLERO
                 if (!ChkSchemaField(SchemaFld, ProjFld, true, sFldTags))
                 {
                     iChgFldCnt++;
-                    bChgField = true;
                 }
                 else
                 {
@@ -577,7 +575,6 @@ namespace DORLERO
             else
             { // New field?
                 iAddedFldCnt++;
-                bChgField = true;
             }
         }
         iDelFldCnt = iChkFldCnt - (iChgFldCnt + iSameFldCnt);
@@ -712,7 +709,6 @@ namespace DORLERO
         }
 
         // Check fields
-        bool bChgField = false;
         foreach (AGPField SchemaFld in TblSchema._Fields)
         {
             if (Tbl.FieldExist(SchemaFld.FldName))
@@ -721,7 +717,6 @@ namespace DORLERO
                 if (!ChkSchemaField(SchemaFld, ProjFld))
                 {
                     iChgFldCnt++;
-                    bChgField = true;
                 }
                 else
                 {
@@ -731,7 +726,6 @@ namespace DORLERO
             else
             { // New field?
                 iAddedFldCnt++;
-                bChgField = true;
             }
         }
         iDelFldCnt = iChkFldCnt - (iChgFldCnt + iSameFldCnt);
@@ -809,7 +803,6 @@ namespace DORLERO
         }
 
         // Check table type & fields
-        bool bChgField = false;
         foreach (AGPField Fld1 in FromTbl._Fields)
         {
             if (RptTbl.FieldExist(Fld1.FldName))
@@ -818,7 +811,6 @@ namespace DORLERO
                 if (!ChkField(Fld1, Fld2))
                 {
                     iChgFldCnt++;
-                    bChgField = true;
                 }
                 else
                 {
@@ -828,7 +820,6 @@ namespace DORLERO
             else
             { // New field?
                 iAddedFldCnt++;
-                bChgField = true;
             }
         }
         iDelFldCnt = iChkFldCnt - (iChgFldCnt + iSameFldCnt);
@@ -994,8 +985,8 @@ namespace DORLERO
 
             string sType = sTypes[j];
             string sTyp = sType.ToLowerInvariant();
-            List<string> NewTableList = new List<string>();
             List<string> OldTableList = new List<string>();
+            List<string> NewTableList = new List<string>();
 
             // Mark sync tables/ views
             foreach (AGPTable ProjTbl in Project.DB._Tables)
@@ -1020,7 +1011,7 @@ namespace DORLERO
                 {
                     AGPTable ProjTbl = Project.DB._Tables.Find(t => t.TblName == SchemaTbl.TblName && t.TblType == SchemaTbl.TblType);
                     if (ProjTbl == null) // New Table
-                        OldTableList.Add(SchemaTbl.TblName);
+                        NewTableList.Add(SchemaTbl.TblName);
                     else // Mark sync table
                         ProjTbl.TblSync = true;
                 }
@@ -1031,13 +1022,13 @@ namespace DORLERO
                 {
                     if (string.IsNullOrEmpty(sTableName) || sTableName == ProjTbl.TblName)
                     {
-                        NewTableList.Add(ProjTbl.TblName);
+                        OldTableList.Add(ProjTbl.TblName);
                     }
                 }
             }
 
             // Map table names
-            if (OldTableList.Count > 0 && NewTableList.Count > 0)
+            if (NewTableList.Count > 0 && OldTableList.Count > 0)
             {
                 string caption = "New " + sTyp + " found in schema";
                 string body = "To use old settings, please select the old " + sTyp + "(s) which you would like to map to the new " + sTyp + "(s)";
@@ -1045,32 +1036,32 @@ namespace DORLERO
                 string oldListHeading = "Old " + sTyp;
 
                 // Map Names
-                string[] aNewName = MatchNewNames(caption, body, newListHeading, oldListHeading, OldTableList, NewTableList).ToArray();
-                string[] aOldTable = OldTableList.ToArray();
+                string[] aOldName = MatchNewNames(caption, body, newListHeading, oldListHeading, NewTableList, OldTableList).ToArray();
+                string[] aNewTable = NewTableList.ToArray();
 
                 // Rename changed table
-                for (int i = 0; i < aOldTable.Length; i++)
+                for (int i = 0; i < aNewTable.Length; i++)
                 {
-                    if (aNewName[i] != aOldTable[i])
+                    if (aOldName[i] != aNewTable[i])
                     {
-                        Project.DB.ChangeTable(aNewName[i], aOldTable[i]);
-                        if (aNewName[i] == sTableName) // Changed table is selected table
-                            sTableName = aOldTable[i];
+                        Project.DB.ChangeTable(aOldName[i], aNewTable[i]);
+                        if (aOldName[i] == sTableName) // Changed table is selected table
+                            sTableName = aNewTable[i];
 
-                        if (Project.DB.TableExist(aOldTable[i]))
+                        if (Project.DB.TableExist(aNewTable[i]))
                         {
-                            AddSyncItem("C", Project.DB.TableItem(aOldTable[i]).TblType, aNewName[i], string.Empty, "Rename " + aNewName[i] + " to " + aOldTable[i], aOldTable[i], string.Empty);
-                            oldTableMap.Add(aOldTable[i], aNewName[i]);
+                            AddSyncItem("C", Project.DB.TableItem(aNewTable[i]).TblType, aOldName[i], string.Empty, "Rename " + aOldName[i] + " to " + aNewTable[i], aNewTable[i], string.Empty);
+                            oldTableMap.Add(aNewTable[i], aOldName[i]);
                         }
                         // Update master/detail / report
                         foreach (AGPMasterDetail md in Project.MasterDetails)
                         {
-                            if (md.MasterTable == aNewName[i]) md.MasterTable = aOldTable[i];
-                            if (md.DetailTable == aNewName[i]) md.DetailTable = aOldTable[i];
+                            if (md.MasterTable == aOldName[i]) md.MasterTable = aNewTable[i];
+                            if (md.DetailTable == aOldName[i]) md.DetailTable = aNewTable[i];
                         }
                         foreach (AGPTable RptTbl in Project.DB._Tables)
                         {
-                            if (RptTbl.TblRptSrc == aNewName[i]) RptTbl.TblRptSrc = aOldTable[i];
+                            if (RptTbl.TblRptSrc == aOldName[i]) RptTbl.TblRptSrc = aNewTable[i];
                         }
                     }
                 }
@@ -1078,15 +1069,15 @@ namespace DORLERO
         }
 
         // Map renamed fields
-        List<string> NewFieldList = new List<string>();
         List<string> OldFieldList = new List<string>();
+        List<string> NewFieldList = new List<string>();
         foreach (AGPTable SchemaTbl in Project.DBSchema._Tables)
         {
             AGPTable ProjTbl = Project.DB.TableItem(SchemaTbl.TblName);
             if (ProjTbl != null && (string.IsNullOrEmpty(sTableName) || sTableName == SchemaTbl.TblName) && ProjTbl.TblLoaded)
             {
-                OldFieldList.Clear();
                 NewFieldList.Clear();
+                OldFieldList.Clear();
 
                 // Get new field list
                 foreach (AGPField SchemaFld in SchemaTbl._Fields)
@@ -1094,16 +1085,16 @@ namespace DORLERO
                     if (ProjTbl.FieldExist(SchemaFld.FldName))
                         ProjTbl.FieldItem(SchemaFld.FldName).FldSync = true; // Mark sync field
                     else
-                        OldFieldList.Add(SchemaFld.FldName);
+                        NewFieldList.Add(SchemaFld.FldName);
                 }
                 foreach (AGPField ProjFld in ProjTbl._Fields)
                 {
                     if (!ProjFld.FldSync)
-                        NewFieldList.Add(ProjFld.FldName);
+                        OldFieldList.Add(ProjFld.FldName);
                 }
 
                 // Match fields
-                if (OldFieldList.Count > 0 && NewFieldList.Count > 0)
+                if (NewFieldList.Count > 0 && OldFieldList.Count > 0)
                 {
                     string caption = "Table: " + ProjTbl.TblName + " - New fields found in schema";
                     string body = "To use old settings, please select the old fields which you would like to map to the new fields";
@@ -1111,21 +1102,21 @@ namespace DORLERO
                     string oldListHeading = "Old field";
 
                     // Map Names
-                    string[] aNewName = MatchNewNames(caption, body, newListHeading, oldListHeading, OldFieldList, NewFieldList).ToArray();
-                    string[] aOldField = OldFieldList.ToArray();
+                    string[] aOldName = MatchNewNames(caption, body, newListHeading, oldListHeading, NewFieldList, OldFieldList).ToArray();
+                    string[] aNewField = NewFieldList.ToArray();
 
                     // Rename changed field
-                    for (int i = 0; i < aOldField.Length; i++)
+                    for (int i = 0; i < aNewField.Length; i++)
                     {
-                        if (aNewName[i] != aOldField[i])
+                        if (aOldName[i] != aNewField[i])
                         {
-                            ProjTbl.ChangeField(aNewName[i], aOldField[i]);
+                            ProjTbl.ChangeField(aOldName[i], aNewField[i]);
                             string sTblName = ProjTbl.TblName;
                             if (oldTableMap.ContainsKey(sTblName)) sTblName = oldTableMap[sTblName];
 
-                            if (ProjTbl.FieldExist(aOldField[i]))
+                            if (ProjTbl.FieldExist(aNewField[i]))
                             {
-                                AddSyncItem("C", "Field", sTblName, aNewName[i], "Rename " + aNewName[i] + " to " + aOldField[i], ProjTbl.TblName, aOldField[i]);
+                                AddSyncItem("C", "Field", sTblName, aOldName[i], "Rename " + aOldName[i] + " to " + aNewField[i], ProjTbl.TblName, aNewField[i]);
                             }
                             // Update master/detail
                             foreach (AGPMasterDetail md in Project.MasterDetails)
@@ -1134,14 +1125,14 @@ namespace DORLERO
                                 {
                                     foreach (AGPRelation rt in md.Relations)
                                     {
-                                        if (rt.MasterField == aNewName[i]) rt.MasterField = aOldField[i];
+                                        if (rt.MasterField == aOldName[i]) rt.MasterField = aNewField[i];
                                     }
                                 }
                                 if (md.DetailTable == ProjTbl.TblName)
                                 {
                                     foreach (AGPRelation rt in md.Relations)
                                     {
-                                        if (rt.DetailField == aNewName[i]) rt.DetailField = aOldField[i];
+                                        if (rt.DetailField == aOldName[i]) rt.DetailField = aNewField[i];
                                     }
                                 }
                             }

@@ -43,19 +43,19 @@ namespace DORLERO
                 }
                 if (newfld.Count > 0 && oldfld.Count > 0)
                 {
-                    string[] newnames = MatchNewNames("Link Table: " + Tbl.TblName + " - New fields found in schema",
+                    string[] oldnames = MatchNewNames("Link Table: " + Tbl.TblName + " - New fields found in schema",
 														"To use old settings, please select the old fields which you would like to map to the new fields",
 														"New field", "Old field", newfld, oldfld).ToArray();
-                    string[] oldnames = newfld.ToArray();
-                    for (int i = 0; i < oldnames.Length; i++)
+                    string[] newnames = newfld.ToArray();
+                    for (int i = 0; i < newnames.Length; i++)
                     {
-                        if (newnames[i] != oldnames[i])
+                        if (oldnames[i] != newnames[i])
                         {
 
-                            Tbl.ChangeField(newnames[i], oldnames[i]);
-                            if (Tbl.FieldExist(oldnames[i]))
+                            Tbl.ChangeField(oldnames[i], newnames[i]);
+                            if (Tbl.FieldExist(newnames[i]))
                             {
-					            AddSyncItem("C", "Field", Tbl.TblName, newnames[i], "Rename " + newnames[i] + " to " + oldnames[i], Tbl.TblName, oldnames[i]);
+					            AddSyncItem("C", "Field", Tbl.TblName, oldnames[i], "Rename " + oldnames[i] + " to " + newnames[i], Tbl.TblName, newnames[i]);
                             }
                             foreach (AGPMasterDetail Md in Project.MasterDetails)
                             {
@@ -63,16 +63,16 @@ namespace DORLERO
                                 {
                                     foreach (AGPRelation Rel in Md.Relations)
                                     {
-                                        if (Rel.MasterField == newnames[i])
-                                            Rel.MasterField = oldnames[i];
+                                        if (Rel.MasterField == oldnames[i])
+                                            Rel.MasterField = newnames[i];
                                     }
                                 }
                                 if (Md.DetailTable == Tbl.TblName)
                                 {
                                     foreach (AGPRelation Rel in Md.Relations)
                                     {
-                                        if (Rel.DetailField == newnames[i])
-                                            Rel.DetailField = oldnames[i];
+                                        if (Rel.DetailField == oldnames[i])
+                                            Rel.DetailField = newnames[i];
                                     }
                                 }
                             }
@@ -238,7 +238,7 @@ namespace DORLERO
 					}
 					else // Add
 					{
-						bool bChangeTble = false;
+						bool bChangeTable = false;
 						sTbl = Project.DB.TableItem(SchemaTbl.TblName);
 
 						if (sTbl != null) // swap type
@@ -247,7 +247,7 @@ namespace DORLERO
 							{
 								sTbl.TblSyncMessage = "Changed type from " + sTbl.TblType + " to " + SchemaTbl.TblType;
 								AddSyncItem("C", sTbl.TblType, sTbl.TblName, String.Empty, sTbl.TblSyncMessage);
-								bChangeTble = true;
+								bChangeTable = true;
 								sTbl._Fields.Clear();
 							}
 						}
@@ -259,10 +259,10 @@ namespace DORLERO
 								sTbl.TblSyncMessage = "Add " + SchemaTbl.TblType;
 								AddSyncItem("A", SchemaTbl.TblType, sTbl.TblName, String.Empty, sTbl.TblSyncMessage);
 								sTbl.TblSchema = SchemaTbl.TblSchema;
-								bChangeTble = true;
+								bChangeTable = true;
 							}
 						}
-						if (bChangeTble)
+						if (bChangeTable)
 						{
 							sTbl.TblSync = true;
 							sTbl.TblType = SchemaTbl.TblType;

@@ -183,7 +183,7 @@ namespace DORLERO
             string FooterFile = string.Empty;
             string LoginFile = string.Empty;
             string LogoutFile = string.Empty;
-            string DefaultoFile = string.Empty;
+            string DefaultFile = string.Empty;
             if (Project.LoadControls(ScriptFolder + "\\control.xml", ref Project.Controls, ref Project.ControlFileMetaData, false)) {
                 foreach (AGPControl ctrl in Project.Controls) {
                     if (ctrl.CtrlID == "header" ||
@@ -192,8 +192,6 @@ namespace DORLERO
                         ctrl.CtrlID == "logout" ||
                         ctrl.CtrlID == "default")
                     {
-                        string fileName = ctrl.CtrlOFile;
-                        string ext = ctrl.CtrlOExt;
                         string outputName = GetFileNameByCtrl(ctrl, string.Empty, string.Empty);
                         switch (ctrl.CtrlID)
                         {
@@ -210,7 +208,7 @@ namespace DORLERO
                                 LogoutFile = outputName;
                                 break;
                             case "default":
-                                DefaultoFile = outputName;
+                                DefaultFile = outputName;
                                 break;
                         }
                     }
@@ -223,7 +221,7 @@ namespace DORLERO
                 projNode.SetAttribute("AppFooter", FooterFile);
                 projNode.SetAttribute("AppLogin", LoginFile);
                 projNode.SetAttribute("AppLogout", LogoutFile);
-                projNode.SetAttribute("AppDefault", DefaultoFile);
+                projNode.SetAttribute("AppDefault", DefaultFile);
                 projNode.SetAttribute("AppExportMenu", "1");
                 projNode.SetAttribute("Destination", Project.Destination);
                 projNode.SetAttribute("AppRootFolder", Project.AppRootFolder);
@@ -252,9 +250,9 @@ namespace DORLERO
                 int.TryParse(common.LoadRegValue("HKCU", subkey, "MaxProjectBackupCount"), out MaxProjectBackupCount);
                 if (!(MaxProjectBackupCount > 0))
                     MaxProjectBackupCount = 10;
-                string sBackpFolder = AGPVars.PersonalFolder + "\\" + ProductName + "\\Backup";
-                common.ForceFolder(sBackpFolder);
-                BackupProject(projFile, sBackpFolder, MaxProjectBackupCount);
+                string sBackupFolder = AGPVars.PersonalFolder + "\\" + ProductName + "\\Backup";
+                common.ForceFolder(sBackupFolder);
+                BackupProject(projFile, sBackupFolder, MaxProjectBackupCount);
 
                 xDoc.Save(projFile);
 
@@ -265,13 +263,13 @@ namespace DORLERO
         } // end LoadMenuFromProj
 
         private bool MatchSecDefault(string s1, string s2) {
-            string[] items1 = Convert.ToString(s1).Split(';');
-            string[] items2 = Convert.ToString(s2).Split(';');
+            string[] items1 = s1.Split(';');
+            string[] items2 = s2.Split(';');
             if (items1.Length != items2.Length)
                 return false;
             for (int i = 0, cnt = items1.Length; i < cnt; i++) {
-                string[] item1 = Convert.ToString(items1[i]).Split(',');
-                string[] item2 = Convert.ToString(items2[i]).Split(',');
+                string[] item1 = items1[i].Split(',');
+                string[] item2 = items2[i].Split(',');
                 if (item1.Length > 2 && item2.Length > 2) {
                     if (item1[0] != item2[0] || item1[1] != item2[1])
                         return false;
@@ -283,7 +281,7 @@ namespace DORLERO
         // Get major version
         private string GetMajorVer(string v) {
             if (!string.IsNullOrEmpty(v)) {
-                string[] items = Convert.ToString(v).Split('.');
+                string[] items = v.Split('.');
                 if (items.Length >= 2)
                     return items[0] + "." + items[1];
             }
@@ -319,15 +317,13 @@ namespace DORLERO
             string nametype = common.GetNodeAtt(projNode, "OutputNameType");
             string ext2 = common.GetNodeAtt(projNode, "Ext");
             string namelcase = common.GetNodeAtt(projNode, "OutputNameLCase");
-            XmlNodeList table1Nodes = projNode.SelectNodes("Database/Table");
-            foreach (XmlNode table1Node in table1Nodes) {
-                string TblLoaded = common.GetNodeAtt(table1Node, "TblLoaded");
-                string TblGen = common.GetNodeAtt(table1Node, "TblGen");
-                string TblType = common.GetNodeAtt(table1Node, "TblType");
-                string TblName1 = common.GetNodeAtt(table1Node, "TblName");
-                string TblCaption = common.GetNodeAtt(table1Node, "TblCaption");
-                string TblVar = common.GetNodeAtt(table1Node, "TblVar");
-                string ReportType = common.GetNodeAtt(table1Node, "TblReportType");
+            XmlNodeList tableNodes = projNode.SelectNodes("Database/Table");
+            foreach (XmlNode tableNode in tableNodes) {
+                string TblLoaded = common.GetNodeAtt(tableNode, "TblLoaded");
+                string TblType = common.GetNodeAtt(tableNode, "TblType");
+                string TblName1 = common.GetNodeAtt(tableNode, "TblName");
+                string TblVar = common.GetNodeAtt(tableNode, "TblVar");
+                string ReportType = common.GetNodeAtt(tableNode, "TblReportType");
 
                 if (string.IsNullOrEmpty(TblVar))
                     TblVar = AGPVars.strfieldName(TblName1, string.Empty);
@@ -342,9 +338,7 @@ namespace DORLERO
                         if (TblType.ToLowerInvariant() != "report") {
                             bMatchCtrl = (ctrl.CtrlID.ToLowerInvariant() == ReportType.ToLowerInvariant());
                         } else {
-                            string ptype = ctrl.CtrlType;
-                            string pcond = ctrl.CtrlCond;
-                            bMatchCtrl = (ctrl.CtrlID.ToLowerInvariant() == ReportType.ToLowerInvariant() && CheckTableCond(table1Node, pcond));
+                            bMatchCtrl = (ctrl.CtrlID.ToLowerInvariant() == ReportType.ToLowerInvariant() && CheckTableCond(tableNode, ctrl.CtrlCond));
                         }
                         if(bMatchCtrl) {
                             fileName = ctrl.CtrlOFile;
@@ -362,10 +356,9 @@ namespace DORLERO
                         ret = ""; // NOT found matched control
                     }
                     bool hasdrilldown = false;
-                    XmlNodeList fldsNodes = table1Node.SelectNodes("Field");
+                    XmlNodeList fldsNodes = tableNode.SelectNodes("Field");
                     foreach (XmlNode fldsNode in fldsNodes) {
-                        bool b = (common.GetNodeAtt(fldsNode, "FldDrillParameter") == "1");
-                        if (b) {
+                        if (common.GetNodeAtt(fldsNode, "FldDrillParameter") == "1") {
                             hasdrilldown = true;
                             break;
                         }
@@ -374,7 +367,7 @@ namespace DORLERO
                         ret += "?cmd=resetdrilldown";
                     if (!string.IsNullOrEmpty(ext)) {// Chart
                         string chartVar = string.Empty;
-                        XmlNodeList chartNodes = table1Node.SelectNodes("Chart");
+                        XmlNodeList chartNodes = tableNode.SelectNodes("Chart");
                         foreach (XmlNode chartNode in chartNodes) {
                             string chartName = common.GetNodeAtt(chartNode, "ChartName");
                             if (chartName == ext) {
@@ -574,10 +567,9 @@ namespace DORLERO
             RegistryKey sk1 = rk.OpenSubKey(subkey);
             if (sk1 != null) {
                 string[] valuenames = sk1.GetValueNames();
-                foreach (string valuename1 in valuenames) {
-                    object val = sk1.GetValue(valuename1);
-                    RegistryValueKind kind = sk1.GetValueKind(valuename1);
-                    PropertyInfo pi = Project.GetType().GetProperty(valuename1);
+                foreach (string valuename in valuenames) {
+                    object val = sk1.GetValue(valuename);
+                    PropertyInfo pi = Project.GetType().GetProperty(valuename);
                     if (pi != null) {
                         try {
                             if (pi.PropertyType == typeof(bool))
@@ -636,14 +628,14 @@ namespace DORLERO
                     return;
                 RegistryKey myKey = skey.CreateSubKey(sSectionKey);
                 string[] valuenames = sk1.GetValueNames();
-                foreach (string valuename1 in valuenames) {
-                    object val = sk1.GetValue(valuename1);
-                    RegistryValueKind kind = sk1.GetValueKind(valuename1);
-                    myKey.SetValue(valuename1, val, kind);
+                foreach (string valuename in valuenames) {
+                    object val = sk1.GetValue(valuename);
+                    RegistryValueKind kind = sk1.GetValueKind(valuename);
+                    myKey.SetValue(valuename, val, kind);
                 }
                 string[] subkeys = sk1.GetSubKeyNames();
-                foreach (string subkey2 in subkeys) {
-                    CopySectionFromLocalMachine(sSectionKey + "\\" + subkey2);
+                foreach (string subkey in subkeys) {
+                    CopySectionFromLocalMachine(sSectionKey + "\\" + subkey);
                 }
                 myKey.Close();
                 sk1.Close();
@@ -658,14 +650,13 @@ namespace DORLERO
             RegistryKey sk1 = rk.OpenSubKey(subkey);
             if (sk1 != null) {
                 string[] valuenames = sk1.GetValueNames();
-                foreach (string valuename1 in valuenames) {
-                    object val = sk1.GetValue(valuename1);
-                    RegistryValueKind kind = sk1.GetValueKind(valuename1);
-                    PropertyInfo pi = Project.GetType().GetProperty(valuename1);
-                    if (pi != (PropertyInfo)null) {
+                foreach (string valuename in valuenames) {
+                    RegistryValueKind kind = sk1.GetValueKind(valuename);
+                    PropertyInfo pi = Project.GetType().GetProperty(valuename);
+                    if (pi != null) {
                         object str = pi.GetValue(Project, null);
                         if (str != null) // NOT write blank for path
-                            common.SaveRegValue("HKCU", subkey, valuename1, kind, str);
+                            common.SaveRegValue("HKCU", subkey, valuename, kind, str);
                     }
                 }
             }
@@ -675,14 +666,13 @@ namespace DORLERO
                 sk1 = rk.OpenSubKey(subkey);
                 if (sk1 != null) {
                     string[] valuenames = sk1.GetValueNames();
-                    foreach (string valuename1 in valuenames) {
-                        object val = sk1.GetValue(valuename1);
-                        RegistryValueKind kind = sk1.GetValueKind(valuename1);
-                        PropertyInfo pi = Project.DB.GetType().GetProperty(valuename1);
-                        if (pi != (PropertyInfo)null) {
+                    foreach (string valuename in valuenames) {
+                        RegistryValueKind kind = sk1.GetValueKind(valuename);
+                        PropertyInfo pi = Project.DB.GetType().GetProperty(valuename);
+                        if (pi != null) {
                             object str = pi.GetValue(Project.DB, null);
                             if (str != null) // NOT write blank for path
-                                common.SaveRegValue("HKCU", subkey, valuename1, kind, str);
+                                common.SaveRegValue("HKCU", subkey, valuename, kind, str);
                         }
                     }
                 }

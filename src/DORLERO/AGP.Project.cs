@@ -376,7 +376,6 @@ namespace DORLERO
                                             {
                                                 continue;
                                             }
-                                            AGPExtTable tExtTable = tExtDb.TableItem(t.TblName);
                                         }
                                         node = root.SelectSingleNode("//Project/Database/Table/Field");
                                         if (node != null)
@@ -532,7 +531,7 @@ namespace DORLERO
             AGPExtension tExtension = Project.ExtensionItem(sExtName);
             if (tExtension != null && tExtension.PROJ.ExtProperties.PropertyExists(tExtension.PROJ.Properties, sAttName))
             {
-                return (object)tExtension.PROJ.ExtProperties.GetProperty(tExtension.PROJ.Properties, sAttName);
+                return tExtension.PROJ.ExtProperties.GetProperty(tExtension.PROJ.Properties, sAttName);
             }
             else
                 return null;
@@ -554,7 +553,7 @@ namespace DORLERO
             AGPExtension tExtension = Project.ExtensionItem(sExtName);
             if (tExtension != null && tExtension.PROJ.DB.ExtProperties.PropertyExists(tExtension.PROJ.DB.Properties, sAttName))
             {
-                return (object)tExtension.PROJ.DB.ExtProperties.GetProperty(tExtension.PROJ.DB.Properties, sAttName);
+                return tExtension.PROJ.DB.ExtProperties.GetProperty(tExtension.PROJ.DB.Properties, sAttName);
             }
             else
                 return null;
@@ -600,7 +599,7 @@ namespace DORLERO
                 return null;
             AGPExtension tExtension = Project.ExtensionItem(sExtName);
             if (tExtension != null && tExtension.PROJ.DB.TableExist(sTblName))
-                return (object)tExtension.PROJ.DB.TableItem(sTblName).ExtProperties.GetProperty(tExtension.PROJ.DB.TableItem(sTblName).Properties, sAttName);
+                return tExtension.PROJ.DB.TableItem(sTblName).ExtProperties.GetProperty(tExtension.PROJ.DB.TableItem(sTblName).Properties, sAttName);
             else
                 return null;
          }
@@ -670,7 +669,7 @@ namespace DORLERO
                 return null;
             AGPExtension tExtension = Project.ExtensionItem(sExtName);
             if (tExtension != null && tExtension.PROJ.DB.TableExist(sTblName) && tExtension.PROJ.DB.TableItem(sTblName).FieldExist(sFldName))
-                return (object)tExtension.PROJ.DB.TableItem(sTblName).FieldItem(sFldName).ExtProperties.GetProperty(
+                return tExtension.PROJ.DB.TableItem(sTblName).FieldItem(sFldName).ExtProperties.GetProperty(
                     tExtension.PROJ.DB.TableItem(sTblName).FieldItem(sFldName).Properties, sAttName);
             else
                 return null;
@@ -881,8 +880,7 @@ namespace DORLERO
                     break;
             }
             LoadBootstrapSettings();
-            string strDBID = "DB";
-            Project.DB.DBID = strDBID;
+            Project.DB.DBID = "DB";
             Project.DB.DBName = strDBName;
             Project.DB.DBType = sDbType;
             Project.XMLEncoding = sEncoding;

@@ -52,11 +52,10 @@ namespace DORLERO {
 
 		// Save to Json file
 		public void SaveToJsonFile(string jsonFile) {
-			XmlSerializer xmlProject = new XmlSerializer(typeof(AGPProject)); // Dim for project
 			try {
 				string optFormatJson = common.LoadRegValue("HKCU", common.reg_Section_Settings_General, "FormatJson");
-				bool strFormatJson = common.ConvertToBoolean(optFormatJson);
-				string strJson = Newtonsoft.Json.JsonConvert.SerializeObject(Project, (strFormatJson ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None));
+				bool bFormatJson = common.ConvertToBoolean(optFormatJson);
+				string strJson = Newtonsoft.Json.JsonConvert.SerializeObject(Project, (bFormatJson ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None));
 				using (TextWriter txtProject = new StreamWriter(jsonFile)) {
 					txtProject.Write(strJson);
 					txtProject.Close();

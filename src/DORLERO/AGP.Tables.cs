@@ -586,8 +586,7 @@ namespace DORLERO
 			LoadBootstrapSettings();
 
 			//set database dbid/dbname/dbtype
-			string dbid = "DB";
-			Project.DB.DBID = dbid;
+			Project.DB.DBID = "DB";
 			Project.DB.DBName = sDbName;
 			Project.DB.DBType = sDbType;
 			Project.XMLEncoding = sEncoding;

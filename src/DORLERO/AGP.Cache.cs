@@ -85,14 +85,13 @@ public partial class AGP {
 		foreach (AGPExtension x in Project._Extensions) {
 			if (!string.IsNullOrEmpty(x.XmlFile) && !x.IsViewTemplate && !x.IsEditTemplate) {
 				string sExtFolder = GetExtensionFolder(AGPVars.ProductName, AGPVars.ProductVersion, x.XmlFile, false);
-				string sExtName = common.GetFileNameWithoutExtension(x.XmlFile);
 				try {
 					XmlDocument xmldoc = new XmlDocument();
 					xmldoc.XmlResolver = null;
 					xmldoc.Load(Path.Combine(sExtFolder, x.XmlFile));
 					XmlElement pelm = xmldoc.DocumentElement;
-					XmlNode filemode = pelm.SelectSingleNode("//file");
-					string sTemplateFolder = (filemode != null) ? filemode.InnerText : string.Empty;
+					XmlNode fileNode = pelm.SelectSingleNode("//file");
+					string sTemplateFolder = (fileNode != null) ? fileNode.InnerText : string.Empty;
 					if (sTemplateFolder != x.Template)
 						x.Template = sTemplateFolder;
 				} catch {}
@@ -418,9 +417,7 @@ public partial class AGP {
 	private int CheckCache(string sGroup, string sKey, string sFile) {
 		if (File.Exists(sFile)) {
 			FileInfo f = new FileInfo(sFile);
-			DateTime sWriteTime = f.LastWriteTime;
-			long sLen = f.Length;
-			return Project.GenCache.CheckCache(sGroup, sKey, sWriteTime, sLen);
+			return Project.GenCache.CheckCache(sGroup, sKey, f.LastWriteTime, f.Length);
 		} else {
 			return -1;
 		}
@@ -472,7 +469,6 @@ public partial class AGP {
 		for (int i = 0; i < Project.ExtControls.Count; i++) {
 			AGPControl extCtrl = Project.ExtControls.ElementAt(i);
 			extCtrl.CtrlExt = sExtensionName;
-			string sOldExtId = extCtrl.CtrlID;
 
 			// Change main control
 			if (extCtrl.CtrlAction == "add") { // Add control
@@ -625,16 +621,16 @@ public partial class AGP {
 		sfns = Ctrl.CtrlIFiles;
 		if (!String.IsNullOrEmpty(sfns)) { // Check files
 			string[] fns = Ctrl.CtrlIFiles.Split(new char[] { ',' });
-			foreach (string f_ in fns) {
-				string ffn = common.CombinePath(AGPVars.CurrentFolder, f_.Trim());
+			foreach (string fn in fns) {
+				string ffn = common.CombinePath(AGPVars.CurrentFolder, fn.Trim());
 				if (File.Exists(ffn)) {
-					int iCF = CheckFileCache(Ctrl.CtrlID + Ctrl.CtrlTagExt, f_, AGPVars.CurrentFolder, tCached);
+					int iCF = CheckFileCache(Ctrl.CtrlID + Ctrl.CtrlTagExt, fn, AGPVars.CurrentFolder, tCached);
 					if (iCF != 0) {
 						Ctrl.CtrlGen = true;
 						return iCF;
 					}
 				} else {
-					Project.ProjErr = "Missing \"" + f_ + "\" in template folder \"" + AGPVars.CurrentFolder + "\". Generation aborted.";
+					Project.ProjErr = "Missing \"" + fn + "\" in template folder \"" + AGPVars.CurrentFolder + "\". Generation aborted.";
 					return 2;
 				}
 			}

@@ -50,8 +50,7 @@ namespace DORLERO
 						LibGit2Sharp.Commands.Stage(repo, gitRelFile);
 						DateTime dtNow = DateTime.Now;
 						var author = new LibGit2Sharp.Signature(Environment.UserName, Environment.UserDomainName, dtNow);
-						var committer = author;
-						LibGit2Sharp.Commit commit = LibGit2Sharp.RepositoryExtensions.Commit(repo, gitFileName + " saved on " + dtNow.ToLongDateString() + " " + dtNow.ToLongTimeString(), author, committer);
+						LibGit2Sharp.RepositoryExtensions.Commit(repo, gitFileName + " saved on " + dtNow.ToLongDateString() + " " + dtNow.ToLongTimeString(), author, author);
 						AGPVars.STATUS.CloseStatus();
 						return true;
 					}
@@ -301,7 +300,7 @@ namespace DORLERO
 		}
 
 		private string AddSysGenUnits(string units, string id) {
-			List<string> unitslist = Convert.ToString(units).Split(',').ToList(); 
+			List<string> unitslist = units.Split(',').ToList(); 
 			if (!unitslist.Contains(id))
 				unitslist.Add(id);
 			unitslist = unitslist.Where(s => !String.IsNullOrEmpty(s)).Distinct().ToList();
@@ -477,7 +476,7 @@ namespace DORLERO
 		private bool CheckCond(string str, XmlNode node = null) {
 			try {
 				if (string.IsNullOrEmpty(str)) return true;
-				bool ret1 = true;
+				bool ret = true;
 				string[] conds = str.Split(',');
 				foreach (string sCond in conds) {
 					string str2 = sCond.Trim();
@@ -487,7 +486,7 @@ namespace DORLERO
 						bFunc = true;
 					}
 					string[] fields = str2.Split('/');
-					ret1 = false;
+					ret = false;
 					if (fields.Length >= 4) {
 						string fromObj = fields[0];
 						string fromProp = fields[1];
@@ -497,7 +496,7 @@ namespace DORLERO
 						string sType = "String";
 						object oTo = null;
 						string[] toArray = to.Split('|');
-						ret1 = false;
+						ret = false;
 						if (bFunc) { // Call function
 							Type calledType = typeof(condition);
 							MethodInfo MI = calledType.GetMethod(fromObj);
@@ -555,13 +554,13 @@ namespace DORLERO
 									}
 									break;
 								default:
-									ret1 = true;
+									ret = true;
 									break;
 							}
 						}
-						if (!ret1) {
+						if (!ret) {
 							foreach (string v in toArray) {
-								if (ret1) break;
+								if (ret) break;
 								if (bFunc) {
 									oTo = common.cData(v, fromProp); // oFrom must be string
 								}
@@ -578,49 +577,49 @@ namespace DORLERO
 								switch (compare.ToLowerInvariant()) {
 									case "eq":
 										if (Convert.ToString(oFrom) == Convert.ToString(oTo))
-											ret1 = true;
+											ret = true;
 										break;
 									case "ne":
 										if (Convert.ToString(oFrom) != Convert.ToString(oTo))
-											ret1 = true;
+											ret = true;
 										break;
 									case "gt":
 										if (Convert.ToInt32(oFrom) > Convert.ToInt32(oTo))
-											ret1 = true;
+											ret = true;
 										break;
 									case "ge":
 										if (Convert.ToInt32(oFrom) >= Convert.ToInt32(oTo))
-											ret1 = true;
+											ret = true;
 										break;
 									case "lt":
 										if (Convert.ToInt32(oFrom) < Convert.ToInt32(oTo))
-											ret1 = true;
+											ret = true;
 										break;
 									case "le":
 										if (Convert.ToInt32(oFrom) <= Convert.ToInt32(oTo))
-											ret1 = true;
+											ret = true;
 										break;
 									case "in":
 										if (Convert.ToString(oFrom).IndexOf(Convert.ToString(oTo)) >= 0)
-											ret1 = true;
+											ret = true;
 										break;
 									case "ni":
 										if (Convert.ToString(oFrom).IndexOf(Convert.ToString(oTo)) < 0)
-											ret1 = true;
+											ret = true;
 										break;
 									default:
-										ret1 = true;
+										ret = true;
 										break;
 								}
 							}
 						}
 					}
 					else {
-						ret1 = true;
+						ret = true;
 					}
-					if (!ret1) break;
+					if (!ret) break;
 				}
-				return ret1;
+				return ret;
 			}
 			catch {
 				return true;
@@ -629,13 +628,12 @@ namespace DORLERO
 
 		// Create Output folders from properties
 		private void CreateOutputFolders() {
-			string UplPath = string.Empty;
 			for (int i = 1; i <= Project.ControlCount; i++) {
 				AGPControl pAGPControl = Project.ControlItem(i);
 				if (pAGPControl.CtrlType.ToLowerInvariant() == "folder" && !string.IsNullOrEmpty(pAGPControl.CtrlOFolder) &&
 					pAGPControl.CtrlOFolder != "_security") {
 					if (!pAGPControl.CtrlOFolderJson.Contains("{"))
-						UplPath = OutDSN(pAGPControl.CtrlOFolder, string.Empty, false);
+						OutDSN(pAGPControl.CtrlOFolder, string.Empty, false);
 				}
 			}
 		}

@@ -184,9 +184,9 @@ namespace DORLERO
                                 bool bFolderExists = false;
                                 srcFile = DORLERO.common.CombinePath(ext.Folder, ext.Template);
                                 if (bGit) {
-                                    int cachePoint = srcFile.LastIndexOf(".");
-                                    if (cachePoint >= 0)
-                                        srcFile = srcFile.Substring(0, cachePoint);
+                                    int dotIndex = srcFile.LastIndexOf(".");
+                                    if (dotIndex >= 0)
+                                        srcFile = srcFile.Substring(0, dotIndex);
                                     bFolderExists = Directory.Exists(srcFile);
                                 } else {
                                     bFolderExists = File.Exists(srcFile);
@@ -372,7 +372,6 @@ namespace DORLERO
             }
 
             // Generate ${proj}_functions.js
-            bool bFirstIndFunc = true;
             for (int i = 1; i <= Project.ControlCount; i++) {
                 AGPControl ctrl = Project.ControlItem(i);
                 if (
@@ -390,11 +389,11 @@ namespace DORLERO
             }
 
             // Create output folders first
-            string sMailMsgs = "";
+            string sNodeScriptFile = "";
             CreateOutputFolders();
 
             // Generate scripts
-            int iResult2 = GenerateScript(false);
+            GenerateScript(false);
 
             // Update node.js script file
             if (string.IsNullOrEmpty(Project.ProjErr) && !AGPVars.STATUS.StatusIsCancelled()) {
@@ -403,14 +402,14 @@ namespace DORLERO
                 objNodeJsScript.Add("GenerateAllFiles();\r\n");
 
                 // Save node.js script file
-                sMailMsgs = DORLERO.common.CombinePath(Project.GenCache.CacheFolder, ScriptFileName("", "js"));
-                SaveDataToFile(sMailMsgs, string.Join(string.Empty, objNodeJsScript.ToArray()), false);
+                sNodeScriptFile = DORLERO.common.CombinePath(Project.GenCache.CacheFolder, ScriptFileName("", "js"));
+                SaveDataToFile(sNodeScriptFile, string.Join(string.Empty, objNodeJsScript.ToArray()), false);
             }
 
             // Reset cache
             Project.GenCache = null;
             if (string.IsNullOrEmpty(Project.ProjErr)) {
-                return sMailMsgs;
+                return sNodeScriptFile;
             } else {
                 return string.Empty;
             }

@@ -242,9 +242,9 @@ if (ctrl.CtrlType != "copy")
 							CopyAllFilesAndFolders(infolder, outfolder);
 					} else { // Specific files
 						string[] fileNames = ctrl.CtrlIFiles.Split(',');
-						foreach (string fileName0 in fileNames) {
-							string infilename = indsn(infolder, fileName0);
-							string outfilename = fileName0;
+						foreach (string fileName in fileNames) {
+							string infilename = indsn(infolder, fileName);
+							string outfilename = fileName;
 							if (ctrl.CtrlOFolderID != string.Empty || ctrl.CtrlOFolder != string.Empty) {
 								outfilename = outfilename.Replace("/", @"\");
 								outfilename = common.GetFileName(outfilename);
@@ -259,10 +259,9 @@ if (ctrl.CtrlType != "copy")
 								ssFolder = GetFolder(ctrl.CtrlOFolderID, ctrl.CtrlOFolder);
 								string outfilename3 = OutDSN(ssFolder, outfilename2, testrun);
 								if (Project.ControlList.ItemExist(CtrlItemId(ctrl))) Project.ControlList.Item(CtrlItemId(ctrl)).ItemDest = outfilename3;
-								bool Overwrite = ctrl.CtrlOverwrite;
-								if (OutputFile(outfilename3, Overwrite, false, testrun)) {
+								if (OutputFile(outfilename3, ctrl.CtrlOverwrite, false, testrun)) {
 									if (AGPVars.STATUS.StatusIsCancelled()) return 0;
-									AGPVars.STATUS.SendMessage("Copying file " + fileName0 + "...\r\n", false);
+									AGPVars.STATUS.SendMessage("Copying file " + fileName + "...\r\n", false);
 									try {
 										if (File.Exists(outfilename3)) {
 											File.Delete(outfilename3);
@@ -270,7 +269,7 @@ if (ctrl.CtrlType != "copy")
 										File.Copy(infilename, outfilename3, true);
 									}
 									catch (Exception ex) {
-										AGPVars.STATUS.SendMessage("Copying file " + fileName0 + " failed:" + ex.Message + "\r\n", true);
+										AGPVars.STATUS.SendMessage("Copying file " + fileName + " failed:" + ex.Message + "\r\n", true);
 									}
 								}
 							}
@@ -288,8 +287,7 @@ if (ctrl.CtrlType != "copy")
 						}
 						if (infolder.EndsWith(@"\") || infolder.EndsWith("/")) infolder = infolder.Substring(0, infolder.Length-1);
 						if (outfolder.EndsWith(@"\") || outfolder.EndsWith("/")) outfolder = outfolder.Substring(0, outfolder.Length-1);
-						bool Overwrite = ctrl.CtrlOverwrite;
-						if (OutputFolder(outfolder, Overwrite, false, testrun)) {
+						if (OutputFolder(outfolder, ctrl.CtrlOverwrite, false, testrun)) {
 							if (AGPVars.STATUS.StatusIsCancelled()) return 0;
 							AGPVars.STATUS.SendMessage("Copying folder " + folder + "...\r\n", false);
 							CopyAllFilesAndFolders(infolder, outfolder);
@@ -413,20 +411,19 @@ if (ctrl.CtrlType != "copy")
 
 				// Generate the parameter file without preview
 				if (processed) {
-					string outfile = ctrl.CtrlOFile;
  					if (testrun) { // Test run
-						string outfile2 = GetFileNameByCtrl(ctrl);
+						string outfile = GetFileNameByCtrl(ctrl);
 						string ssFolder = GetFolder(ctrl.CtrlOFolderID, ctrl.CtrlOFolder);
-						string outfilename = OutDSN(ssFolder, outfile2, testrun);
+						string outfilename = OutDSN(ssFolder, outfile, testrun);
 						if (Project.ControlList.ItemExist(key)) Project.ControlList.Item(key).ItemDest = outfilename;
 						if (OutputFile(outfilename, true, true, testrun)) { // Append
 							iFileCnt++;
 						}
 					} else { // Actual run
 						if (ctrl.CtrlType == "system") { // Get destination file
-							string outfile2 = GetFileNameByCtrl(ctrl);
+							string outfile = GetFileNameByCtrl(ctrl);
 							string ssFolder = GetFolder(ctrl.CtrlOFolderID, ctrl.CtrlOFolder);
-							string outfilename = OutDSN(ssFolder, outfile2, testrun);
+							string outfilename = OutDSN(ssFolder, outfile, testrun);
 							if (Project.ControlList.ItemExist(key)) Project.ControlList.Item(key).ItemDest = outfilename;
 						}
 					}

@@ -25,14 +25,13 @@ namespace DORLERO
 		// - sFileName (string) = Template file name (template file relative path is the same as the XML file)
 		private void AddFileCache(string sFileName)
 		{
-			string sFile = sFileName;
-			if (FileCacheList.Contains(sFile)) // Already added
+			if (FileCacheList.Contains(sFileName)) // Already added
 				return;
-			FileCacheList.Add(sFile);
-			List<string> files = GetFileList(sFile);
+			FileCacheList.Add(sFileName);
+			List<string> files = GetFileList(sFileName);
 			foreach (string file in files) {
 				if (File.Exists(file)) {
-					Project.FileCache.AddFileCache(file, sFile);
+					Project.FileCache.AddFileCache(file, sFileName);
 
 					// Add included file cache
 					string str = common.LoadFile(file);
@@ -746,10 +745,8 @@ namespace DORLERO
 				string relPath = GetGitRelPath(projFile);
 				if (IsSubDir(sBackupFolder, projPath))
 					relPath = projPath.Substring(common.IncludeTrailingDelimiter(sBackupFolder).Length);
-				string projPath2 = common.CombinePath(sBackupFolder, relPath);
 				string projFile2 = projName + "." + projExt;
 				string fileRelName = relPath + "/" + projFile2;
-				string fileNameInGit = common.CombinePath(projPath2, projFile2);
 
 				// Check .git folder exists
 				string rootGitFolder = common.CombinePath(sBackupFolder, ".git"); // From Settings -> General -> App backup folder

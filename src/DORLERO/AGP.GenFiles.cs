@@ -112,8 +112,7 @@ namespace DORLERO
                     ItemGen = Project.ControlList.Item(ItemId).ItemGen;
                 }
                 if (ItemGen) {
-                    string strMsg = ItemMsg;
-                    AGPVars.STATUS.SendMessage(strMsg + "\r\n", false);
+                    AGPVars.STATUS.SendMessage(ItemMsg + "\r\n", false);
                     try {
 
                         // Load XML from language file
@@ -213,8 +212,7 @@ namespace DORLERO
                                 if (!Tbl.TblLoaded)
                                     continue;
                                 XmlNode tblNode = xmldoc.CreateElement("table");
-                                string tblvar = Tbl.TblVar;
-                                ((XmlElement)tblNode).SetAttribute("id", tblvar.ToLowerInvariant());
+                                ((XmlElement)tblNode).SetAttribute("id", Tbl.TblVar.ToLowerInvariant());
                                 tmpProj.AppendChild(tblNode);
                                 foreach (string tblAttr in tblAttrs) {
                                     string t = tblAttr.Trim();
@@ -521,8 +519,7 @@ namespace DORLERO
                     ItemGen = Project.ControlList.Item(ItemId).ItemGen;
                 }
                 if (ItemGen) {
-                    string strMsg = ItemMsg;
-                    AGPVars.STATUS.SendMessage(strMsg + "\r\n", false);
+                    AGPVars.STATUS.SendMessage(ItemMsg + "\r\n", false);
                     File.Copy(infile, outfilename, true);
                 }
                 return true;
@@ -564,8 +561,7 @@ namespace DORLERO
                             ItemGen = Project.ControlList.Item(ItemId).ItemGen;
                         }
                         if (ItemGen) {
-                            string strMsg = ItemMsg;
-                            AGPVars.STATUS.SendMessage(strMsg + "\r\n", false);
+                            AGPVars.STATUS.SendMessage(ItemMsg + "\r\n", false);
                             File.Copy(infile, outfilename, true);
                             UpdateProgress();
                         }
@@ -602,7 +598,6 @@ namespace DORLERO
                 if (generate) {
 
                     // Get existing ctrl property first
-                    var outfile = ctrl.CtrlOFile;
                     string folderid = ctrl.CtrlOFolderID;
                     string folder = ctrl.CtrlOFolder;
 
@@ -629,10 +624,6 @@ namespace DORLERO
                     } else {
 
                         // Preparing gen file
-                        string ctrlP = ctrl.CtrlID;
-                        string tagctrlP = string.Empty;
-                        if (!string.IsNullOrEmpty(ctrl.CtrlTagExt))
-                            tagctrlP = "_" + ctrl.CtrlTagExt;
                         string f = GetFileNameByCtrl(ctrl, Tbl.TblVar, string.Empty);
 
                         // Get temp file
@@ -696,9 +687,6 @@ namespace DORLERO
                         // Check custom message
                         if (CheckCond(ctrl.CtrlCond, null)) {
 
-                            // Get existing ctrl property first
-                            var outfile = ctrl.CtrlOFile;
-
                             // Test run
                             if (testrun) {
 
@@ -713,10 +701,6 @@ namespace DORLERO
                             } else {
 
                                 // Preparing gen file
-                                string ctrlP = ctrl.CtrlID;
-                                string tagctrlP = string.Empty;
-                                if (!string.IsNullOrEmpty(ctrl.CtrlTagExt))
-                                    tagctrlP = "_" + ctrl.CtrlTagExt;
                                 string f = GetFileNameByCtrl(ctrl, tblvar, Fld.FldParm);
                                 AGPVars.STATUS.SendMessage("Preparing generation for file " + f + "...\r\n", false);
 

@@ -636,9 +636,9 @@ namespace DORLERO
                 }
             }
             // Save to output file
-            string ScriptFunctionName0 = ScriptFunctionName(Ctrl);
+            string sFunctionName = ScriptFunctionName(Ctrl);
             objScriptOut.Clear();
-            objScriptOut.Add("function " + ScriptFunctionName0 + "() {\r\n");
+            objScriptOut.Add("function " + sFunctionName + "() {\r\n");
             objScriptOut.Add("try {\r\n");
             objScriptOut.Add("var " + sArName + " = new Array();\r\n");
             objScriptOut.Add("var ewSB = new " + AGPVars.StringBuilderName + "();\r\n");
@@ -653,7 +653,7 @@ namespace DORLERO
             objScriptOut.Add("return null;\r\n");
             objScriptOut.Add("}\r\n");
             objScriptOut.Add("}\r\n");
-            objScriptOut.Add("module.exports = " + ScriptFunctionName0 + ";\r\n");
+            objScriptOut.Add("module.exports = " + sFunctionName + ";\r\n");
             string s2 = String.Join(string.Empty, objScriptOut.ToArray());
             SaveDataToFile(outfile, s2);
         }

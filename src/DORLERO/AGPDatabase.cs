@@ -35,7 +35,7 @@ namespace DORLERO
             get {
                 return MaxUploadSize.ToString();     }
             set {
-                MaxUploadSize = Convert.ToInt32((value != (string)string.Empty) ? value : "0");
+                MaxUploadSize = Convert.ToInt32((value != string.Empty) ? value : "0");
             }
         }
 
@@ -379,13 +379,11 @@ namespace DORLERO
         }
 
         private void SetTableItem(string Index) {
-            AGPTable tbl = TableItem(Index);
-            tbl = null;
+            TableItem(Index);
         }
 
         private void SetTableItem(int Index) {
-            AGPTable tbl = TableItem(Index);
-            tbl = null;
+            TableItem(Index);
         }
 
         public AGPTable TableSeq(int Index)
@@ -403,8 +401,7 @@ namespace DORLERO
 
         public void SetTableSeq(int Index)
         {
-            AGPTable tbl = TableSeq(Index);
-            tbl = null;
+            TableSeq(Index);
         }
 
         public bool AddTable(string Name)
@@ -616,8 +613,7 @@ namespace DORLERO
                 objSQL.License = "ewsqlxtewsql";
 
                 // Set ServerType and Encryption Key Registry
-                string sDBMSType = (sDbType.ToUpperInvariant() == "CONNECTIONSTRING") ? "ODBC" : sDbType;
-                objSQL.ServerType = sDBMSType;
+                objSQL.ServerType = (sDbType.ToUpperInvariant() == "CONNECTIONSTRING") ? "ODBC" : sDbType;
                 objSQL.RegPath = @"Software\" + common.ProperPathName(AGPVars.ProductName) + @"\" + AGPVars.ProductVersion + @"\Settings";
 
                 string sDBSchema = string.Empty;
@@ -737,34 +733,34 @@ namespace DORLERO
                                             foreach (AGPLinkTable l in links) {
                                                 wrkTableName = l.ProjectTableName;
                                                 if (AddTable(wrkTableName)) {
-                                                    AGPTable tbl3 = TableItem(wrkTableName);
-                                                    tbl3.TblType = "LINKTABLE";
-                                                    tbl3.LinkTableType = wrkTableType;
-                                                    tbl3.TblSchema = objTbl.Schema;
-                                                    tbl3.TblLoaded = false;
-                                                    tbl3.Load_ewDB(objTbl);
+                                                    AGPTable tbl = TableItem(wrkTableName);
+                                                    tbl.TblType = "LINKTABLE";
+                                                    tbl.LinkTableType = wrkTableType;
+                                                    tbl.TblSchema = objTbl.Schema;
+                                                    tbl.TblLoaded = false;
+                                                    tbl.Load_ewDB(objTbl);
                                                 }
                                             }
                                         }
                                     } else {
                                         if (AddTable(wrkTableName)) {
-                                            AGPTable tbl3 = TableItem(wrkTableName);
-                                            tbl3.TblType = wrkTableType;
+                                            AGPTable tbl = TableItem(wrkTableName);
+                                            tbl.TblType = wrkTableType;
                                             if (bAllStatus) {
-                                                tbl3._TblGen = false;
-                                                tbl3.TblLoaded = false;
+                                                tbl._TblGen = false;
+                                                tbl.TblLoaded = false;
                                                 if (DBLoadSchema && !(AGPVars.PROJ.DB.TableExist(wrkTableName) && !AGPVars.PROJ.DB.TableItem(wrkTableName).TblLoaded)) {
                                                     dynamic objDetailTbls = objSQL.GetTable(wrkTableName);
                                                     ewsqlx2.ewSQLTables DetailTableList = objDetailTbls;
                                                     if (DetailTableList.Count >= 1) {
                                                         objTbl = DetailTableList.Item(0);
-                                                        tbl3.TblSchema = objTbl.Schema;
-                                                        tbl3.Load_ewDB(objTbl);
+                                                        tbl.TblSchema = objTbl.Schema;
+                                                        tbl.Load_ewDB(objTbl);
                                                     }
                                                 }
                                             } else {
-                                                tbl3.TblSchema = objTbl.Schema;
-                                                tbl3.Load_ewDB(objTbl);
+                                                tbl.TblSchema = objTbl.Schema;
+                                                tbl.Load_ewDB(objTbl);
                                             }
                                         }
                                     }
@@ -872,8 +868,8 @@ namespace DORLERO
                 AGPVars.PROJ.ProjErr = objSQL.Error;
                 if (String.IsNullOrEmpty(AGPVars.PROJ.ProjErr)) { //success
                     if (AddTable(sTableName)) {
-                        AGPTable tbl3 = TableItem(sTableName);
-                        tbl3.TblLoaded = true;
+                        AGPTable tbl = TableItem(sTableName);
+                        tbl.TblLoaded = true;
                         object objTbl = objSQL.GetView(sTableName, sSQL);
                         AGPVars.PROJ.ProjErr = objSQL.Error;
                         if (!String.IsNullOrEmpty(AGPVars.PROJ.ProjErr)) {
@@ -886,9 +882,9 @@ namespace DORLERO
                             objSQL.UnLoadDb();
                             return 2;
                         }
-                        tbl3.TblCustomSQL = sSQL;
-                        tbl3.Load_ewDB(objTbl);
-                        tbl3.TblType = "CUSTOMVIEW";
+                        tbl.TblCustomSQL = sSQL;
+                        tbl.Load_ewDB(objTbl);
+                        tbl.TblType = "CUSTOMVIEW";
                         objSQL.UnLoadDb();
                         return 0;
                     } else {

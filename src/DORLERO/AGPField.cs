@@ -2846,8 +2846,7 @@ namespace DORLERO {
 			FldCaption = DbFld.Caption;
 			FldAutoIncrement = DbFld.AutoIncrement;
 			FldAttribute = DbFld.ADOAttributes;
-			object DefaultValue = DbFld.DefaultValue;
-			FldDbDefault = Convert.ToString(DefaultValue);
+			FldDbDefault = Convert.ToString(DbFld.DefaultValue);
 			if (!FldAutoIncrement) {
 				if (AGPVars.CurrentDBMSType != 5 || !FldDbDefault.ToLowerInvariant().StartsWith("nextval(")) // Skip for PostgreSQL sequence
 					FldDefault = FldDbDefault;

@@ -4269,7 +4269,7 @@ namespace DORLERO {
 		public void CheckMasterDetailSequence() {
 			MasterDetails.Sort((x, y) => x.Seq.CompareTo(y.Seq));
 			for (int i = 0; i < MasterDetailCount; i++) {
-				AGPMasterDetail md = (AGPMasterDetail)MasterDetails[i];
+				AGPMasterDetail md = MasterDetails[i];
 				if (md.Seq != i + 1)
 					md.Seq = i + 1;
 			}
@@ -4904,15 +4904,13 @@ namespace DORLERO {
 				int i = Controls.FindIndex(c => c.CtrlID == (string)Index);
 				if (i >= 0) {
 					m_CurrentControlIndex = i + 1;
-					AGPControl c = Controls.ElementAt(i);
-					return c;
+					return Controls.ElementAt(i);
 				}
 			} else if (Index is short || Index is int) { // By index
 				int i = Convert.ToInt32(Index);
 				if (i >= 1 && i <= ControlCount) {
 					m_CurrentControlIndex = i;
-					AGPControl c = Controls.ElementAt(i - 1);
-					return c;
+					return Controls.ElementAt(i - 1);
 				}
 			}
 			return null;
@@ -5097,8 +5095,8 @@ namespace DORLERO {
 			Product = AGPVars.ProductName;
 			Version = AGPVars.ProductFullVersion;
 			Settings.Load(ref Properties);
-			string dispKeyword = common.LoadRegDefault("Keyword");
-			Keyword.Load(dispKeyword);
+			string sKeywordFile = common.LoadRegDefault("Keyword");
+			Keyword.Load(sKeywordFile);
 		}
 
 		/// <summary>

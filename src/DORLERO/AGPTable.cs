@@ -1567,14 +1567,12 @@ namespace DORLERO
 
         private void SetFieldItem(string Index)
         {
-            AGPField objF = FieldItem(Index);
-			objF = null;
+            FieldItem(Index);
         }
 
         private void SetFieldItem(int Index)
         {
-            AGPField objF = FieldItem(Index);
-			objF = null;
+            FieldItem(Index);
         }
 
         public AGPField FieldSeq(int Index)
@@ -1594,8 +1592,7 @@ namespace DORLERO
 
         public void SetFieldSeq(int Index)
         {
-            AGPField objF = FieldSeq(Index);
-			objF = null;
+            FieldSeq(Index);
         }
 
 		public bool AddField(string Name)
@@ -1783,7 +1780,7 @@ namespace DORLERO
 			// Call API to parse
 			string sql = TblCustomSQL;
     		ewUtils.SQLParser2 pSQLParser = new ewUtils.SQLParser2();
-    		if (((ewUtils.ISQLParser2)pSQLParser).ParseSQL(sql, DBMSType))
+    		if (pSQLParser.ParseSQL(sql, DBMSType))
     		{
     			foreach (AGPField fld in _Fields)
     			{
@@ -1795,8 +1792,8 @@ namespace DORLERO
 					pSQLParser.GetScript(sFldName, ref sScript, ref sTable, ref sField, ref bIsAlias);
 					if (String.IsNullOrEmpty(sScript)) // Try again quote it first
 					{ 
-						string sFldName3 = AGPVars.PROJ.DB.DBQuoteS + sFldName + AGPVars.PROJ.DB.DBQuoteE;
-						pSQLParser.GetScript(sFldName3, ref sScript, ref sTable, ref sField, ref bIsAlias);
+						string sQuotedFldName = AGPVars.PROJ.DB.DBQuoteS + sFldName + AGPVars.PROJ.DB.DBQuoteE;
+						pSQLParser.GetScript(sQuotedFldName, ref sScript, ref sTable, ref sField, ref bIsAlias);
 					}
 					fld.FldAlias = bIsAlias;
 					fld.FldSourceName = sScript;
@@ -2005,7 +2002,6 @@ namespace DORLERO
 				foreach (string valuename in rks.GetValueNames())
 				{
 					object value = rks.GetValue(valuename);
-					RegistryValueKind type = rks.GetValueKind(valuename);
 					System.Reflection.PropertyInfo prop = GetType().GetProperty(valuename);
 					if (prop != null)
 					{

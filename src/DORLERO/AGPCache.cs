@@ -93,8 +93,8 @@ namespace DORLERO {
 		//
 		internal bool DeleteCacheGroup(string Group)
 		{
-			List<AGCache> temp1 = CacheList.FindAll(c1 => c1.Group.ToLowerInvariant() == Group.ToLowerInvariant());
-			if (temp1.Count <= 0) return false;
+			List<AGCache> groupList = CacheList.FindAll(c1 => c1.Group.ToLowerInvariant() == Group.ToLowerInvariant());
+			if (groupList.Count <= 0) return false;
 
 			CacheList.RemoveAll(c1 => c1.Group.ToLowerInvariant() == Group.ToLowerInvariant());
 			return true;
@@ -242,12 +242,12 @@ namespace DORLERO {
 			try {
 				xmldoc.Load(CacheFile);
 
-				XmlNodeList nodelistCtrl = xmldoc.SelectNodes("/Cache/CacheEntry");
+				XmlNodeList nodelistEntry = xmldoc.SelectNodes("/Cache/CacheEntry");
 
 				// load nodes to each object
 				CacheList.Clear();
 
-				foreach (XmlNode nCacheEntry in nodelistCtrl)
+				foreach (XmlNode nCacheEntry in nodelistEntry)
 				{
 					AGCache c = new AGCache();
 					c.Group = nCacheEntry.Attributes.GetNamedItem("Group").Value;

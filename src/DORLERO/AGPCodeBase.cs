@@ -70,15 +70,13 @@ namespace DORLERO
 		}
 		public string CodeSource(string ScriptType, string CodeType, string CodeName)
 		{
-			string strReturn = "";
 			foreach (AGCodeBase code in m_codebase)
 			{
 				if (code.ScriptType.ToLowerInvariant() == ScriptType.ToLowerInvariant()
 					&& code.CodeType.ToLowerInvariant() == CodeType.ToLowerInvariant()
 					&& code.CodeName.ToLowerInvariant() == CodeName.ToLowerInvariant())
 				{
-					strReturn = code.CodeSource;
-					return strReturn.Replace("\n", "\r\n");
+					return code.CodeSource.Replace("\n", "\r\n");
 				}
 			}
 			return string.Empty;

@@ -335,19 +335,19 @@ namespace DORLERO
                     idx = Source.IndexOf(sSessTag2, idx2 + sEndStr.Length, StringComparison.InvariantCultureIgnoreCase); // -1 is ok
                     if (idx >= 0)
                     {
-                        string SessCnt = Source.Substring(idx2 + sEndStr.Length, idx - (idx2 + sEndStr.Length));
+                        string SessContent = Source.Substring(idx2 + sEndStr.Length, idx - (idx2 + sEndStr.Length));
 
                         var cache = this.GetFileCache(FileName, SessName);
                         if (cache != null)
                         {
-                            cache.Content = SessCnt;
+                            cache.Content = SessContent;
                         }
                         else
                         {
                             var _cache = new AGFileCache();
                             _cache.FileName = FileName;
                             _cache.SessionName = SessName;
-                            _cache.Content = SessCnt;
+                            _cache.Content = SessContent;
                             this.FileCacheList.Add(_cache);
                         }
                     }

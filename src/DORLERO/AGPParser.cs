@@ -173,21 +173,21 @@ namespace DORLERO
                         {
                             BlockIdx++;
                             int blk_sIdx = eIdx + cStartStr.Length;
-                            int blk_eIdx = eIdx3 - blk_sIdx;
+                            int blk_Len = eIdx3 - blk_sIdx;
                             AGBlock blk = new AGBlock();
                             blk.BlockType = AGBlockType.Script;
                             blk.BlockName = "";
                             blk.BlockStartPos = blk_sIdx;
-                            blk.BlockLen = blk_eIdx;
+                            blk.BlockLen = blk_Len;
                             Blocks.Add(blk);
                         }
                         else
                         {
                             BlockIdx++;
                             int blk_sIdx = eIdx + cStartStr.Length + 1;
-                            int blk_eIdx = eIdx3 - blk_sIdx;
+                            int blk_Len = eIdx3 - blk_sIdx;
                             string OpSign = sSrc.Substring(blk_sIdx - 1, 1);
-                            string sBlock = sSrc.Substring(blk_sIdx, blk_eIdx);
+                            string sBlock = sSrc.Substring(blk_sIdx, blk_Len);
                             
                             AGBlock blk = new AGBlock();
 
@@ -226,7 +226,7 @@ namespace DORLERO
 
                             blk.BlockName = sBlock.Trim();
                             blk.BlockStartPos = blk_sIdx;
-                            blk.BlockLen = blk_eIdx;
+                            blk.BlockLen = blk_Len;
                             Blocks.Add(blk);
                         }
                         sIdx = eIdx3 + cEndStr.Length;
@@ -280,12 +280,12 @@ namespace DORLERO
             {
                 BlockIdx++;
                 int blk_sIdx = sIdx;
-                int blk_eIdx = eIdx - blk_sIdx;
+                int blk_Len = eIdx - blk_sIdx;
                 AGBlock blk = new AGBlock();
                 blk.BlockType = AGBlockType.Content;
                 blk.BlockName = "";
                 blk.BlockStartPos = blk_sIdx;
-                blk.BlockLen = blk_eIdx;
+                blk.BlockLen = blk_Len;
                 Blocks.Add(blk);
             }
         }
@@ -500,7 +500,6 @@ namespace DORLERO
             {
                 if (setting.SectionName == "Project")
                 {
-                    var pi = this.GetType().GetProperty(setting.SettingId);
                     if (!Properties.Exists(s => s.Id == setting.SettingId))
                     {
                         AGPProject.AGProperty s = new AGPProject.AGProperty();

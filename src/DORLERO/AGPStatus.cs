@@ -33,20 +33,17 @@ namespace DORLERO
 		{
 			if (phWnd != 0)
 			{
-				string hWnd = msg;
-				m_progress.SetInfo(phWnd, hWnd);
+				m_progress.SetInfo(phWnd, msg);
 			}
 			Application.DoEvents();
 		}
 		internal void ShowStatus(int lhWnd, string msg)
 		{
-			string hWnd = msg;
-			phWnd = m_progress.ShowProgress((uint)lhWnd, hWnd);
+			phWnd = m_progress.ShowProgress((uint)lhWnd, msg);
 		}
 		internal void ShowStatus2(int lhWnd, string msg)
 		{
-			string hWnd = msg;
-			phWnd = m_progress.ShowProgress2((uint)lhWnd, hWnd);
+			phWnd = m_progress.ShowProgress2((uint)lhWnd, msg);
 		}
 		internal int ShowStatus3(string title, string msg, string buttons)
 		{

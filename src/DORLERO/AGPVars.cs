@@ -305,13 +305,13 @@ namespace DORLERO {
 			csLetter = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ";
 			csLetterNumber = csLetter + "0123456789 _";
 			for (j = 0; j < buf.Length; j++) {
-				var buf1 = buf[j];
-				if (buf1 == '.' || buf1 == ' ' || buf1 == '-') {
+				var ch = buf[j];
+				if (ch == '.' || ch == ' ' || ch == '-') {
 					strNew += "_";
-				} else if (csLetterNumber.IndexOf(buf1) < 0) {
-					strNew += ((int)buf1).ToString("X");
+				} else if (csLetterNumber.IndexOf(ch) < 0) {
+					strNew += ((int)ch).ToString("X");
 				} else {
-					strNew += buf1.ToString();
+					strNew += ch.ToString();
 				}
 			}
 			csLetter += prefix;

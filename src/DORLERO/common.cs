@@ -329,7 +329,7 @@ namespace DORLERO
 
 			try
 			{
-				DirectoryInfo di = Directory.CreateDirectory(sFolderName);
+				Directory.CreateDirectory(sFolderName);
 			}
 			catch (Exception ex)
 			{
@@ -345,7 +345,7 @@ namespace DORLERO
 			int ca = cnt_all;
 			if (ca == 0) ca = 1;
 			if (cn > ca) cn = ca;
-			return Convert.ToInt32((decimal)((decimal)cn / (decimal)ca) * (decimal)100);
+			return Convert.ToInt32(((decimal)cn / (decimal)ca) * (decimal)100);
 		}
 		
 		//Convert datetime
@@ -590,7 +590,7 @@ namespace DORLERO
 						return v;
 				}
 			}
-			catch (System.Exception e)
+			catch (System.Exception)
 			{
 				return v;
 			}
@@ -645,7 +645,7 @@ namespace DORLERO
 						return v;
 				}
 			}
-			catch (System.Exception e)
+			catch (System.Exception)
 			{
 				return v;
 			}
@@ -674,7 +674,7 @@ namespace DORLERO
 						return v;
 				}
 			}
-			catch (System.Exception e)
+			catch (System.Exception)
 			{
 				return v;
 			}
@@ -682,7 +682,6 @@ namespace DORLERO
 
 		internal static string NoQuote(string str)
 		{
-			string ret = string.Empty;
 			string tmp = str.Trim();
 			bool bOk = false;
 			while (!bOk)
@@ -715,22 +714,19 @@ namespace DORLERO
 		//Get file path
 		internal static string GetFilePath(string sPath)
 		{
-			string sRet = Path.GetDirectoryName(sPath);
-			return sRet;
+			return Path.GetDirectoryName(sPath);
 		}
 
 		//Get filename
 		internal static string GetFileName(string sPath)
         {
-			string sRet = Path.GetFileName(sPath);
-			return sRet;
+			return Path.GetFileName(sPath);
 		}
 
 		//Get filename without extension
 		internal static string GetFileNameWithoutExtension(string sPath)
 		{
-			string sRet = Path.GetFileNameWithoutExtension(sPath);
-			return sRet;
+			return Path.GetFileNameWithoutExtension(sPath);
 		}
 
 		//Get file extension
@@ -874,12 +870,12 @@ namespace DORLERO
 		//Load file content
 		internal static string LoadFile(string FilePath)
 		{
-			string sb;
+			string sContent;
 			using (StreamReader sr = new StreamReader(FilePath, Encoding.UTF8))
 			{
-				sb = sr.ReadToEnd();
+				sContent = sr.ReadToEnd();
 			}
-			return sb;
+			return sContent;
 		}
 		
 		// Changing field type to text

@@ -167,10 +167,10 @@ namespace DORLERO
 		public static string PdfBackend()
 		{
 			string pdfBackend = "TCPDF";
-			AGPExtension capExt = AGPVars.PROJ?.ExtensionItem("DOMPDF");
-			if (capExt != null)
+			AGPExtension pdfExt = AGPVars.PROJ?.ExtensionItem("DOMPDF");
+			if (pdfExt != null)
 			{
-				AGPExtension.AGExtProperty prop = capExt.PROJ?.Properties
+				AGPExtension.AGExtProperty prop = pdfExt.PROJ?.Properties
 					.Find(p => (p.Id == "PdfBackend"));
 				if (prop != null)
 					pdfBackend = (string)common.cData(prop.Value, prop.Type);
@@ -190,10 +190,10 @@ namespace DORLERO
 		public static string PdfFont()
 		{
 			string pdfFont = "DejaVuSerif";
-			AGPExtension capExt = AGPVars.PROJ?.ExtensionItem("DOMPDF");
-			if (capExt != null)
+			AGPExtension pdfExt = AGPVars.PROJ?.ExtensionItem("DOMPDF");
+			if (pdfExt != null)
 			{
-				AGPExtension.AGExtProperty prop = capExt.PROJ?.Properties
+				AGPExtension.AGExtProperty prop = pdfExt.PROJ?.Properties
 					.Find(p => (p.Id == "PdfFont"));
 				if (prop != null)
 					pdfFont = (string)common.cData(prop.Value, prop.Type);

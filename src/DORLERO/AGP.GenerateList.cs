@@ -552,7 +552,7 @@ namespace DORLERO
         }
 
         // Init input file
-        private string indsn(string Folder, string infile)
+        private string InDSN(string Folder, string infile)
         {
             string InFile = System.IO.Path.Combine(Folder, infile);
             if (!File.Exists(InFile) && !Directory.Exists(InFile)) {
@@ -728,7 +728,7 @@ namespace DORLERO
                 ar = filelist.Split(',');
             string sc = string.Empty;
             foreach (string fn in ar) {
-                string fn2 = indsn(AGPVars.CurrentFolder, fn);
+                string fn2 = InDSN(AGPVars.CurrentFolder, fn);
                 if (!String.IsNullOrEmpty(fn2) && File.Exists(fn2)) {
                     sc += common.LoadFile(fn2);
                 }

@@ -205,7 +205,7 @@ if (ctrl.CtrlType != "copy")
 				if (folder.EndsWith(@"\") || folder.EndsWith("/"))
 					folder = folder.Substring(0, folder.Length-1);
 				if (!string.IsNullOrEmpty(ctrl.CtrlIFiles)) { // Copy files
-					string infolder = indsn(AGPVars.CurrentFolder, ctrl.CtrlIFolder);
+					string infolder = InDSN(AGPVars.CurrentFolder, ctrl.CtrlIFolder);
 					string ssFolder = GetFolder(ctrl.CtrlOFolderID, ctrl.CtrlOFolder);
 					if (ctrl.CtrlIFiles == "*.*") {
 						if (AGPVars.STATUS.StatusIsCancelled()) return 0;
@@ -243,7 +243,7 @@ if (ctrl.CtrlType != "copy")
 					} else { // Specific files
 						string[] fileNames = ctrl.CtrlIFiles.Split(',');
 						foreach (string fileName in fileNames) {
-							string infilename = indsn(infolder, fileName);
+							string infilename = InDSN(infolder, fileName);
 							string outfilename = fileName;
 							if (ctrl.CtrlOFolderID != string.Empty || ctrl.CtrlOFolder != string.Empty) {
 								outfilename = outfilename.Replace("/", @"\");
@@ -276,7 +276,7 @@ if (ctrl.CtrlType != "copy")
 						}
 					}
 				} else if (!string.IsNullOrEmpty(ctrl.CtrlIFolder)) { // Copy folder
-					string infolder = indsn(AGPVars.CurrentFolder, ctrl.CtrlIFolder);
+					string infolder = InDSN(AGPVars.CurrentFolder, ctrl.CtrlIFolder);
 					if (!string.IsNullOrEmpty(infolder)) {
 						string outfolder = string.Empty;
 						if (!string.IsNullOrEmpty(ctrl.CtrlOFolderID) || !string.IsNullOrEmpty(ctrl.CtrlOFolder)) {
